@@ -13,7 +13,9 @@ public class iPhoneToMouse
 		public TouchPhase phase;
 	}
 
+	private static int s_iFrame = -1;
 	private static Vector2 s_vLastMouse;
+	private static Vector2 s_vMouse;
 
 	public static int touchCount
 	{
@@ -27,27 +29,26 @@ public class iPhoneToMouse
 
 	public static pos GetTouch(int index)
 	{
+		// The mouse of the previous frame gives the move since then.
+		if(Time.frameCount != s_iFrame)
+		{
+			s_iFrame = Time.frameCount;
+			s_vLastMouse = s_vMouse;
+			s_vMouse = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
+			if(Input.GetMouseButtonDown(0))
+				s_vLastMouse = s_vMouse;
+		}
 		pos touch = new pos();
-		Vector2 vMouse = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
-		touch.position = vMouse;
+		touch.position = s_vMouse;
+		touch.deltaPosition = s_vMouse - s_vLastMouse;
 		if(Input.GetMouseButtonDown(0))
-		{
 			touch.phase = TouchPhase.Began;
-			s_vLastMouse = vMouse;
-		}
 		else if(Input.GetMouseButtonUp(0))
-		{
 			touch.phase = TouchPhase.Ended;
-		}
-		else if(vMouse != s_vLastMouse)
-		{
+		else if(touch.deltaPosition != Vector2.zero)
 			touch.phase = TouchPhase.Moved;
-		}
 		else
-		{
 			touch.phase = TouchPhase.Stationary;
-		}
-		touch.deltaPosition = vMouse - s_vLastMouse;
 		return touch;
 	}
 }
