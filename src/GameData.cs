@@ -489,11 +489,10 @@ public class GunData
             return true;
         }
 
-        // When reserve is short, the magazine becomes exactly the reserve, replacing any rounds
-        // already in it rather than adding to them.
+        // When reserve is short, the whole reserve is added to the rounds already in the magazine.
         if (0 < TotalBullet)
         {
-            Bullet = TotalBullet;
+            Bullet += TotalBullet;
             TotalBullet = 0;
             return true;
         }
@@ -601,9 +600,8 @@ public class ZombieInfo
         newinfo.eType = eType;
         newinfo.strSelect = strSelect;
         newinfo.SelectMaterial = SelectMaterial;
-        // Copying through RewardCoin would store the already scaled amount in the copy, so the
-        // copy's reward scales again on read.
-        newinfo.RewardCoin = RewardCoin;
+        // Copies the unscaled base, so the copy's reward is scaled once on read.
+        newinfo.m_iCoin = m_iCoin;
         newinfo.Speed = Speed;
         newinfo.Energy = Energy;
         newinfo.Attack = Attack;

@@ -21,6 +21,14 @@ public class TinyXmlReader
 		{
 			int iStart = m_strXml.IndexOf('<', m_iPos);
 			if(iStart < 0) return false;
+			// A comment is skipped whole, whatever it holds.
+			if(string.CompareOrdinal(m_strXml, iStart, "<!--", 0, 4) == 0)
+			{
+				int iCommentEnd = m_strXml.IndexOf("-->", iStart);
+				if(iCommentEnd < 0) return false;
+				m_iPos = iCommentEnd + 3;
+				continue;
+			}
 			int iEnd = m_strXml.IndexOf('>', iStart);
 			if(iEnd < 0) return false;
 			m_iPos = iEnd + 1;

@@ -144,12 +144,14 @@ namespace UnityEngine
 
 		// ---- components and life cycle -----------------------------------------------------
 
-		internal static Component AddComponent(GameObject obj, Type type, bool bAwake)
+		internal static Component AddComponent(GameObject obj, Type type, bool bAwake, bool bRequired = true)
 		{
 			if(type == null) return null;
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.m_gameObject = obj;
 			obj.m_listComponent.Add(c);
+			// As in Unity, a text mesh comes with the renderer that shows it.
+			if(bRequired && c is TextMesh && obj.GetComponents(typeof(Renderer)).Length == 0) AddComponent(obj, typeof(MeshRenderer), bAwake);
 			if(bAwake) Awake(c);
 			return c;
 		}
@@ -332,7 +334,7 @@ namespace UnityEngine
 			obj.transform.localRotation = src.transform.localRotation;
 			obj.transform.localScale = src.transform.localScale;
 			foreach(Component c in src.m_listComponent)
-				if(!(c is Transform) && !c.m_bDestroyed) map[c] = AddComponent(obj, c.GetType(), false);
+				if(!(c is Transform) && !c.m_bDestroyed) map[c] = AddComponent(obj, c.GetType(), false, false);
 			foreach(Transform t in src.transform) CopyHierarchy(t.gameObject, obj.transform, map);
 			return obj;
 		}
