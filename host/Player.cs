@@ -74,6 +74,7 @@ public class Player
 	/// <summary>Presses a button of the native dialog on show (the platform services stand-in).</summary>
 	public void Answer(string button)
 	{
+		PlatformServices.Dialog.Press(button);
 		Step(1);
 	}
 

@@ -44,10 +44,8 @@ public class DailyQuestScript : MonoBehaviour {
 			__slot.transform.FindChild("txtReward").GetComponent<TextMesh>().text = __data.iRewardCoin.ToString();
 
 			GameObject __btn = __slot.transform.FindChild( "BtnPercent" ).gameObject;
-			// The button is renamed with the task id so Update can match a tap to its task; Update
-			// matches on the slot index, which lines up only while each id is a single digit equal
-			// to its index.
-			__btn.name = "BtnTask" + __data.iId.ToString();
+			// The button is renamed with the slot index, which Update matches to its task.
+			__btn.name = "BtnTask" + i.ToString();
 
 			string __strPercet = string.Empty;
 			if( __data.eType == TaskType.KILL ) {
@@ -150,8 +148,7 @@ public class DailyQuestScript : MonoBehaviour {
 						SoundManager.instance.Play( 0, false );
 						DailyTaskData __task = GameManager.instance.GetTask();
 						for( int i = 0; i < 3; i++ ) {
-							// Matches any name containing the digit, so an id like 10 would match
-							// both slot 1 and slot 0.
+							// The button was named with its slot index.
 							if( __name.Contains( i.ToString() ) ) {
 								TaskData __data = __task.arrTask[i];
 								// Success is set before paying out, so a second tap on the same

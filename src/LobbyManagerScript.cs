@@ -306,12 +306,12 @@ public class LobbyManagerScript : MonoBehaviour {
 	
 	private void SetMission()
 	{
-		// Old markers are destroyed but the list is not cleared here, so it keeps growing with
-		// destroyed entries across rebuilds.
+		// Old markers are destroyed and forgotten before the new ones are built.
 		for(int i = 0 ; i < m_arrMission.Count;++i) {
 			GameObject	oMap	= (GameObject)m_arrMission[i];
 			Destroy(oMap);
 		}
+		m_arrMission.Clear();
 		LoadMapScript();
 	}
 

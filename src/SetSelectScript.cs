@@ -316,13 +316,14 @@ public class SetSelectScript : MonoBehaviour
                             if (strCheck == sName)
                             {
                                 // Stages 11 and above only show a notice even when unlocked;
-                                // stages 1 to 10 set SelectLevel and close the picker.
+                                // stages 1 to 10 set SelectLevel and close the picker once a gun
+                                // of that level or later is bought.
                                 if (11 <= i)
                                 {
                                     PlatformManager.instance.Noti("Update","Comming Soon","Ok",string.Empty);
                                     return ;
                                 }
-                                else
+                                else if (CheckGunPurchase(i))
                                 {
                                     GameManager.instance.SelectLevel = i;  
 

@@ -34,7 +34,8 @@ namespace UnityEngine
 				asset = text;
 			}
 			else if(systemTypeInstance == typeof(Material)) asset = new Material();
-			else if(systemTypeInstance == typeof(Texture)) asset = new Texture();
+			// Missing art loaded without a type from the Textures folder is a texture (cast to Texture by its caller).
+			else if(systemTypeInstance == typeof(Texture) || path.StartsWith("Textures/")) asset = new Texture();
 			else if(systemTypeInstance == typeof(TextAsset)) return null;
 			else asset = new GameObject(name, true);
 			if(!systemTypeInstance.IsInstanceOfType(asset)) return null;
