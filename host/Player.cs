@@ -53,7 +53,8 @@ public class Player
 		Step(1);
 		foreach(UnityEngine.Object o in m_listTemporary) UnityEngine.Object.DestroyImmediate(o);
 		m_listTemporary.Clear();
-		Step(1);
+		// What the tap made (a level, a panel and its rows) starts over the next frames.
+		Step(2);
 	}
 
 	/// <summary>Pressed on NAME (or where no collider is), moved by dx, dy pixels over a few frames, released.</summary>
