@@ -56,8 +56,10 @@ public class MiniGunSlotScript : MonoBehaviour {
 		oLock.transform.FindChild("txtLevel").GetComponent<TextMesh>().text = "Lv. " + m_gData.iLockLv;
 
 		if(GameManager.instance.IsEquip(m_gData.iId)) {
-			// Equipped guns get a blue name; the colour is not reset for unequipped ones.
+			// Equipped guns get a blue name; unequipped ones get the normal colour back.
 			m_tName.renderer.material.color	= new Color(12/255.0f, 155/255.0f, 222/255.0f, 1);
+		} else {
+			m_tName.renderer.material.color	= Color.white;
 		}
 
 		// Purchased hides the lock; purchasable by level hides the lock group but shows the
