@@ -94,13 +94,14 @@ public class Player
 
 	private static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
-	/// <summary>The active object named NAME, latest first, one with a collider before one without.</summary>
+	/// <summary>The active object named NAME (or at a path ending in NAME, "Slot0/BtnOverHeat"), latest first, one with a
+	/// collider before one without.</summary>
 	public static GameObject FindActive(string name)
 	{
 		GameObject found = null;
 		foreach(GameObject root in Engine.Roots())
 			foreach(Transform t in root.GetComponentsInChildren<Transform>())
-				if(t.name == name && (found == null || found.GetComponents<Collider>().Length == 0 || t.GetComponents<Collider>().Length > 0))
+				if((t.name == name || PathOf(t).EndsWith("/" + name)) && (found == null || found.GetComponents<Collider>().Length == 0 || t.GetComponents<Collider>().Length > 0))
 					found = t.gameObject;
 		return found;
 	}
