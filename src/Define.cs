@@ -28,6 +28,7 @@ public enum POPUP_CATEGORY
 	REVIVAL,
 	SETSELECT,
 	SLOTCHANGE,
+	FREEGOLD,//FreeGoldScript, made by PlatformManager for the offer wall's reward
 }
 
 public enum ITEM

@@ -168,11 +168,11 @@ public class GameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// When the next life comes back.
+	/// When the next life comes back; with none saved, a whole LIFE_TIME from now.
 	/// </summary>
 	public DateTime LifeTime
 	{
-		get { return DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(GameData.NAME_LIFETIME, DateTime.Now.ToBinary().ToString()))); }
+		get { return DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(GameData.NAME_LIFETIME, DateTime.Now.AddMinutes(GameData.LIFE_TIME).ToBinary().ToString()))); }
 		set { PlayerPrefs.SetString(GameData.NAME_LIFETIME, value.ToBinary().ToString()); }
 	}
 

@@ -110,7 +110,17 @@ public class PlatformManager : MonoBehaviour
 
 	public void ShowOffer()
 	{
-		PlatformServices.OfferWall.Show();
+		PlatformServices.OfferWall.Show(OnOfferReward);
+	}
+
+	/// <summary>
+	/// The offer wall's reward: the gold (coin) is credited and shown in FreeGoldScript.
+	/// </summary>
+	void OnOfferReward(int iGold)
+	{
+		GameManager.instance.Coin += iGold;
+		GameObject goPopUp = PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.FREEGOLD);
+		goPopUp.SendMessage("SetTitle", iGold);
 	}
 
 	public void ShowRank()

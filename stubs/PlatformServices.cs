@@ -2,7 +2,8 @@
 // store, ads, offer wall, leaderboard, posting, analytics, review prompt, vibration, native dialog and
 // the remote sale setting), which are not in the repository. Each reports through Engine.Report that it
 // was asked. The store answers every purchase unpaid; only a test's own call (Store.AnswerPaidForTest)
-// makes the next answer paid. The native dialog stays open until the host presses one of its buttons
+// makes the next answer paid. The offer wall gives no reward unless a test's own call (OfferWall.RewardForTest)
+// reports one to the game. The native dialog stays open until the host presses one of its buttons
 // (Dialog.Press). The remote sale setting is off unless the data folder's saved settings turn it on
 // (PlayerPrefs key REMOTE_SALE = 1).
 using System;
@@ -31,7 +32,20 @@ public static class PlatformServices
 
 	public static class OfferWall
 	{
-		public static void Show() { Engine.Report("offer wall: shown"); }
+		private static Action<int> s_onReward;
+
+		public static void Show(Action<int> onReward)
+		{
+			s_onReward = onReward;
+			Engine.Report("offer wall: shown");
+		}
+
+		/// <summary>Called by a test only: the offer wall shown last reports a reward of that much gold.</summary>
+		public static void RewardForTest(int gold)
+		{
+			Engine.Report("offer wall: reward " + gold);
+			if(s_onReward != null) s_onReward(gold);
+		}
 	}
 
 	public static class Leaderboard
