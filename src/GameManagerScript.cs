@@ -55,8 +55,8 @@ public class GameManagerScript : MonoBehaviour {
 	private Vector3 BombPos = new Vector3(0.0f, -3.488972f, 5.0f);
 	private float m_fLtMax = 340.0f;
 	private float m_fRtMax = 20.0f;
-	private float m_fUpMax = 20.0f;
-	private float m_fDnMax = 340.0f;
+	private float m_fUpMax = 340.0f;
+	private float m_fDnMax = 20.0f;
 	private float m_fGunDir = 1.0f;
 	private float m_fGunDamage = 1.0f;
 	private bool m_bVibration = true;
@@ -523,8 +523,8 @@ public class GameManagerScript : MonoBehaviour {
 		{
 			int iId = int.Parse(kvp.Key);
 			ZombieInfo zInfo = GameManager.instance.GetZombieData(iId);
-			// Ids of 1000 and above get no material copy, so CreateZombie has no entry for them in
-			// arrCopyZombie.
+			// Ids of 1000 and above get no material copy, so CreateZombie clones them from the
+			// loaded prefab instead.
 			if(1000 <= zInfo.id) {
 				continue;
 			}
@@ -1007,7 +1007,7 @@ public class GameManagerScript : MonoBehaviour {
 		GameObject control = transform.FindChild ("ControlZombie").gameObject;
 		ZombieInfo zInfo = GameManager.instance.GetZombieData (zData.iId);
 		GameObject oZombie = null;
-		if(null != arrCopyZombie) {
+		if(null != arrCopyZombie && arrCopyZombie.ContainsKey(zInfo.id.ToString())) {
 			oZombie = (GameObject)Instantiate (arrCopyZombie[zInfo.id.ToString()]);
 		}
 		else {
@@ -2041,7 +2041,7 @@ public class GameManagerScript : MonoBehaviour {
 	void CheckOverHeat() {
 		if (m_eOverHeat != m_gData.OverHeatState) {
 			m_eOverHeat = m_gData.OverHeatState;
-			if(m_eOverHeat == OVERHEATSTATE.MAX_OVERHEAT) {
+			if(m_eOverHeat == OVERHEATSTATE.OVERHEAT_NONE) {
 				m_oOverHeatGage.GetComponent<Sprite>().SetColor(Color.cyan);
 				m_oOverHeatGage.GetComponent<Sprite>().ColorUpdate();
 			}else if (m_eOverHeat == OVERHEATSTATE.OVERHEAT_ONE) {

@@ -59,6 +59,19 @@ namespace UnityEngine
 		public void Stop() { isPlaying = false; }
 	}
 
+	/// <summary>Unity's legacy particles: an emitter's particles live up to maxEnergy seconds, and an animator with
+	/// autodestruct destroys its object once they have died (the engine does it maxEnergy seconds after the object is made).</summary>
+	public class ParticleEmitter : Component
+	{
+		public bool emit = true;
+		public float minEnergy = 3;
+		public float maxEnergy = 3;
+	}
+	public class ParticleAnimator : Component
+	{
+		public bool autodestruct;
+	}
+
 	public class Collider : Component
 	{
 		public bool enabled = true;

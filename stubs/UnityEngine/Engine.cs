@@ -318,6 +318,8 @@ namespace UnityEngine
 			foreach(KeyValuePair<object, object> pair in map)
 				if(pair.Key is Component && !(pair.Key is Transform)) CopyFields((Component)pair.Key, (Component)pair.Value, map);
 			foreach(Component c in copy.GetComponentsInChildren(typeof(MonoBehaviour), true)) Awake(c);
+			foreach(Component c in copy.GetComponentsInChildren(typeof(ParticleAnimator), true))
+				if(((ParticleAnimator)c).autodestruct) ScheduleDestroy(c.gameObject, Time.time + c.GetComponent<ParticleEmitter>().maxEnergy);
 			return original is Component ? (Object)map[original] : copy;
 		}
 

@@ -25,7 +25,8 @@ namespace UnityEngine
 			if(s_dicAsset.TryGetValue(key, out asset)) return asset;
 			string file = Path.Combine(root, path);
 			string name = Path.GetFileName(path);
-			if(systemTypeInstance == typeof(AudioClip)) asset = new AudioClip();
+			// A sound loaded without a type from the Sounds folder is a clip (cast to AudioClip by its caller).
+			if(systemTypeInstance == typeof(AudioClip) || (systemTypeInstance == typeof(Object) && path.StartsWith("Sounds/") && !File.Exists(file + ".prefab"))) asset = new AudioClip();
 			else if(File.Exists(file + ".prefab")) asset = ReadPrefab(file + ".prefab");
 			else if(File.Exists(file + ".xml") || File.Exists(file + ".txt"))
 			{
