@@ -102,8 +102,8 @@ public class ResultManagerScript : MonoBehaviour
 		ViewGage();
 
 		Color Cr = Color.black;
-		// An alpha of 225 is far above 1, so the background is drawn fully opaque.
-		Cr.a = 225.0f;
+		// 225 on the 0–255 scale, as the fading popups end: about 88% opacity.
+		Cr.a = 225.0f / 255.0f;
 		m_sBack.SetColor(Cr);
 
 		Hashtable hash = new Hashtable();
@@ -199,9 +199,9 @@ public class ResultManagerScript : MonoBehaviour
 
 		SetItem();
 
-		// Only the base rewards are added here; m_iRewardExtraCoin is computed and displayed but
-		// not added in this method.
+		// The base rewards and the extra coin (daily bonus or double-cash item) SetItem worked out.
 		GameManager.instance.Coin += m_iRewardCoin;
+		GameManager.instance.Coin += m_iRewardExtraCoin;
 		GameManager.instance.Cash += m_iRewardCash;
 
 		SaveData();
@@ -466,10 +466,6 @@ public class ResultManagerScript : MonoBehaviour
 			m_iViewExp = 0;
 			
 			PlatformManager.instance.LogLevelEvent();
-			
-			// Leveling up calls SaveData a second time, adding this mission's kills and headshots
-			// to the totals again.
-			SaveData();
 			
 			SoundManager.instance.Play(27);
 		}
