@@ -522,8 +522,8 @@ public class BuyScript : MonoBehaviour {
 
     private void UpdatePurchaseCheck()
     {
-        // After a store purchase starts, the popup closes once coins rise above m_iCoin, which
-        // detects the platform purchase landing.
+        // After a store purchase starts, the popup closes once coins rise above m_iCoin, the coins
+        // recorded when it started, which detects the platform purchase landing.
         if (m_bPurchase && GameManager.instance.Coin > m_iCoin)
         {
             Destroy(gameObject);
@@ -562,6 +562,7 @@ public class BuyScript : MonoBehaviour {
                         if (m_eCategory == PURCHASECATEGORY.NOTI_INGAMEBULLET)
                         {
                             m_bPurchase = true;
+                            m_iCoin = GameManager.instance.Coin;
                             PlatformManager.instance.Purchase(PlatformManager.instance.ITEM_MONEY0);
                         }
                         else if (!CanPurchase())

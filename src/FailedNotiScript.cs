@@ -52,9 +52,7 @@ public class FailedNotiScript : MonoBehaviour {
 				__upgrade.transform.parent = m_oControl.transform;
 				__upgrade.transform.localPosition = Vector3.zero;
 				__upgrade.transform.localEulerAngles = Vector3.zero;
-				// The gun model is created at zero scale, so it is not visible unless something
-				// else scales it up.
-				__upgrade.transform.localScale = Vector3.zero;
+				__upgrade.transform.localScale = new Vector3( 1f, 1f, 1f );
 				m_tTitle.text = "PURCHASE GUN";
 				// Sends OK to the Upgrade scene for a gun and to the Shop's extra tab for an item.
 				m_bUpgradeScene = true;

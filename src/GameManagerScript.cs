@@ -2193,6 +2193,8 @@ public class GameManagerScript : MonoBehaviour {
 		PopUpManager.instance.DeleteAll ();
 		PopUpManager.instance.SetBaseControl (gameObject);
 		m_bEnd = false;
+		// The enemies that MissionComplete froze move again.
+		Resume ();
 		Bomb (true);
 		m_fEnergy = 100.0f;
 		ViewGage ();

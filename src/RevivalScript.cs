@@ -119,7 +119,7 @@ public class RevivalScript : MonoBehaviour
                         if (3 > GameManager.instance.Cash)
                         {
                             m_bPurchase = true;
-                            PlatformManager.instance.Purchase(PlatformManager.instance.ITEM_MONEY0);
+                            PlatformManager.instance.Purchase(PlatformManager.instance.ITEM_CASH0);
                         }
                         else
                         {                            

@@ -10,7 +10,7 @@ public class BattleTests
 
 	/// <summary>A player past the tutorial with gun 1 (200 rounds in reserve), in the battle of set 1's stage (as the
 	/// Lobby sets it: stage 0 on map 1, 1 on map 3, 2 on map 5) or of a stage the test wrote.</summary>
-	static Player Battle(int stage = 0, Action setup = null, string organs = null, Action loaded = null)
+	internal static Player Battle(int stage = 0, Action setup = null, string organs = null, Action loaded = null)
 	{
 		Player player = Run.NewPlayer();
 		GM.CompletTutorial = true;
@@ -36,12 +36,12 @@ public class BattleTests
 	}
 
 	/// <summary>The zombies on the field: shown and not dying (a dying one's hit boxes are off).</summary>
-	static GameObject[] Started()
+	internal static GameObject[] Started()
 	{
 		return GameObject.FindGameObjectsWithTag("ZOMBIE").Where(z => z.GetComponentInChildren<SkinnedMeshRenderer>().enabled && z.transform.Find("Body").collider.enabled).ToArray();
 	}
 
-	static bool WaitUntil(Player player, Func<bool> done, float seconds)
+	internal static bool WaitUntil(Player player, Func<bool> done, float seconds)
 	{
 		for(int i = 0; i < seconds * 30 && !done(); ++i) player.Step(1);
 		return done();
@@ -83,7 +83,7 @@ public class BattleTests
 		return arr.Select((z, i) => arrBefore[i] - Gage(z)).Where(f => f > 0).ToArray();
 	}
 
-	static bool Shown(string root) { return Player.ActiveRoots().Contains(root); }
+	internal static bool Shown(string root) { return Player.ActiveRoots().Contains(root); }
 
 	[Fact]
 	public void TheBattleStartsFromWeaponSelectWithItsMapStageAndHud()
