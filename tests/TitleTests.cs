@@ -11,6 +11,8 @@ public static class Run
 	/// <summary>A new player on a new data folder, at the title.</summary>
 	public static Player NewPlayer()
 	{
+		// The same draws on every run, so a battle plays out the same way.
+		UnityEngine.Random.seed = 1;
 		return new Player(Path.Combine(Path.GetTempPath(), "zombie-tests", Guid.NewGuid().ToString("N")));
 	}
 }
