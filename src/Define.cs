@@ -100,6 +100,7 @@ public enum ZOMBIETYPE
 	SPEEDCHANGE,
 	DRAGON,
 	HELI,
+	BOSS,
 }
 
 public enum AchivementType

@@ -486,6 +486,9 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	public void SetView(GameObject oObject, bool bView)
 	{
+		// BossHeliScript has no health bar and hides it all the same.
+		if(null == oObject)
+			return;
 		foreach(Renderer render in oObject.GetComponentsInChildren<Renderer>(true))
 			render.enabled = bView;
 		foreach(Sprite sprite in oObject.GetComponentsInChildren<Sprite>(true))

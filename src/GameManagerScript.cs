@@ -880,6 +880,7 @@ public class GameManagerScript : MonoBehaviour {
 							
 							if (readXmlData.tagName == "Zombie" && readXmlData.isOpeningTag) {
 								ZombieGroup zGroup = new ZombieGroup();
+								string strBoss = null;
 								
 								while (readXmlData.Read("Zombie")) {
 									if (readXmlData.tagName == "Id" && readXmlData.isOpeningTag) {
@@ -903,6 +904,10 @@ public class GameManagerScript : MonoBehaviour {
 										zGroup.fMinTime = float.Parse(strSplit[0]);
 										zGroup.fMaxTime = float.Parse(strSplit[1]);
 									}
+
+									if (readXmlData.tagName == "Boss" && readXmlData.isOpeningTag) {
+										strBoss = System.Convert.ToString(readXmlData.content);
+									}
 								}
 								
 								for(int i=0; i<zGroup.iCount; i++) {
@@ -911,6 +916,7 @@ public class GameManagerScript : MonoBehaviour {
 									float rTime = UnityEngine.Random.Range(zGroup.fMinTime,zGroup.fMaxTime);
 									zombie.fTime = rTime;
 									zombie.iRoute = zGroup.iRoute;
+									zombie.strBoss = strBoss;
 									
 									cData.arrZombieData.Add(zombie);
 								}
@@ -1026,6 +1032,19 @@ public class GameManagerScript : MonoBehaviour {
 			}
 		}
 		oZombie.SendMessage ("SetWay", cRoute.arrPos);
+
+		// A boss gets a fresh copy of its stage data on every spawn: SetBossData scales what it is given.
+		if (null != zData.strBoss) {
+			string[] strSplit = zData.strBoss.Split(new char[] {','});
+			ZombieBossData zBoss = new ZombieBossData();
+			zBoss.fHpRate = float.Parse(strSplit[0]);
+			zBoss.fSpRate = float.Parse(strSplit[1]);
+			zBoss.arrMoveTime = new float[] {float.Parse(strSplit[2]), float.Parse(strSplit[3])};
+			zBoss.fAttackDamage = float.Parse(strSplit[4]);
+			oZombie.SendMessage("SetBossData", zBoss);
+			oZombie.SendMessage("SetHpRate", zBoss.fHpRate);
+			oZombie.SendMessage("SetSpRate", zBoss.fSpRate);
+		}
 
 		return oZombie;
 	}

@@ -58,7 +58,7 @@ public class ZombieArmorScript : ZombieRagdollScript {
 			m_oAnimation.animation.Play(m_zInfo.strAnihit);
 			m_oAnimation.animation.CrossFade(m_zInfo.strAniMove, 0.2f);
 		}
-		else if(eDamage == DAMAGE.HEAD)
+		else if(eDamage == DAMAGE.HEAD || eDamage == DAMAGE.LEG)
 		{
 			m_oAnimation.animation.Play(m_zInfo.strAnihit1);
 			m_oAnimation.animation.CrossFade(m_zInfo.strAniMove, 0.2f);

@@ -58,7 +58,7 @@ public class ZombieBossScript : ZombieRagdollScript {
 		m_zInfo.Energy *= zData.fHpRate;
 		m_zBossData.fAttackDamage *= zData.fHpRate;
 		m_zBossData.fAttackWait = Random.Range(2.0f, 3.0f);
-		m_zInfo.Speed *= 1;
+		m_zInfo.Speed *= zData.fSpRate;
 		// Base energy is set after scaling so it matches the scaled health.
 		m_fBaseEnergy = m_zInfo.Energy;
 		GameManager.instance.SetView(m_oGageBack, false);

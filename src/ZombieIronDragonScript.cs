@@ -20,6 +20,8 @@ public class ZombieIronDragonScript : ZombieRagdollScript
 		
 		// Bodies stay kinematic until Die releases them to the ragdoll.
 		m_oAnimation.animation ["attack"].speed = 3.0f;
+
+		m_sRender = GetComponentInChildren<SkinnedMeshRenderer>();
 		
 		Rigidbody[] arrRigidbody = GetComponentsInChildren<Rigidbody> ();
 		foreach(Rigidbody sData in arrRigidbody)

@@ -58,7 +58,7 @@ public class BattleTests
 	}
 
 	/// <summary>Drags the view (short drags, as a thumb does) until the screen centre is on the point.</summary>
-	static void AimAt(Player player, Vector3 point)
+	internal static void AimAt(Player player, Vector3 point)
 	{
 		float fPerPixel = GM.Sensitivity * Engine.FrameTime;
 		for(int i = 0; i < 15; ++i)
