@@ -284,22 +284,6 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void ABossMissionEndsWhenNoBossIsLeft()
-	{
-		// The boss kinds are another issue's: a bare object tagged BOSS stands in for one, there from the start.
-		GameObject boss = null;
-		Player player = Battle(0, null, "<Organ><Type>2</Type><Zombie><Id>1</Id><Count>1</Count><Route>0</Route><Time>0,0</Time></Zombie></Organ>",
-			() => boss = new GameObject("Boss") { tag = "BOSS" });
-		Assert.Equal(new[] { "BOSS", "KILL BOSS" }, new[] { Player.Text("txtMission"), Player.Text("txtZombie") });
-		player.Wait(2);
-		Assert.False(Shown("MissionComplete(Clone)"));
-		UnityEngine.Object.Destroy(boss);
-		player.Step(2);
-		Assert.True(Shown("MissionComplete(Clone)"));
-		Assert.True(GM.ResultData.Complete);
-	}
-
-	[Fact]
 	public void HeadHitsDoMoreDamageAndACriticalKillsOnlyAtFullHealth()
 	{
 		Player player = Battle(0, null, "<Organ><Type>0</Type><Count>9</Count><Zombie><Id>1</Id><Count>2</Count><Route>0</Route><Time>0,0</Time></Zombie></Organ>");

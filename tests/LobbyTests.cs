@@ -4,16 +4,7 @@ using Xunit;
 
 public class LobbyTests
 {
-	/// <summary>A new player past the tutorial, with what setup gives, in the lobby.</summary>
-	static Player Lobby(Action setup = null, string folder = null)
-	{
-		Player player = folder == null ? Run.NewPlayer() : new Player(folder);
-		GameManager.instance.CompletTutorial = true;
-		if(setup != null) setup();
-		player.Tap("Play");
-		Engine.Drain();
-		return player;
-	}
+	static Player Lobby(Action setup = null, string folder = null) { return Run.Lobby(setup, folder); }
 
 	static bool Shown(string root) { return Player.ActiveRoots().Contains(root); }
 

@@ -7,10 +7,7 @@ public class ProfileTests
 	/// <summary>A new player past the tutorial, with what setup gives, on the Profile screen through the lobby's Info.</summary>
 	static Player Profile(Action setup = null)
 	{
-		Player player = Run.NewPlayer();
-		GameManager.instance.CompletTutorial = true;
-		if(setup != null) setup();
-		player.Tap("Play");
+		Player player = Run.Lobby(setup);
 		player.Tap("Info");
 		// The panel is made in the screen's Start and fills itself in its own Start, a frame later.
 		player.Step(2);

@@ -8,12 +8,12 @@ public class SelectWeaponTests
 	/// on the weapon select through the lobby: a mission marker, then Accept.</summary>
 	static Player Select(Action setup = null)
 	{
-		Player player = Run.NewPlayer();
-		GameManager.instance.CompletTutorial = true;
-		GameManager.instance.GetGunData(1).Purchase = true;
-		GameManager.instance.SelectGun = new int[] { 1 };
-		if(setup != null) setup();
-		player.Tap("Play");
+		Player player = Run.Lobby(() =>
+		{
+			GameManager.instance.GetGunData(1).Purchase = true;
+			GameManager.instance.SelectGun = new int[] { 1 };
+			if(setup != null) setup();
+		});
 		player.Tap("Mission");
 		player.Tap("Accept");
 		Engine.Drain();

@@ -8,11 +8,11 @@ public class ShopTests
 	/// gives, in the Shop through the lobby's BtnShop.</summary>
 	static Player Shop(Action setup = null, bool bonusShown = true, string folder = null)
 	{
-		Player player = folder == null ? Run.NewPlayer() : new Player(folder);
-		GameManager.instance.CompletTutorial = true;
-		GameManager.instance.OnFirstPurchaseEvent = bonusShown;
-		if(setup != null) setup();
-		player.Tap("Play");
+		Player player = Run.Lobby(() =>
+		{
+			GameManager.instance.OnFirstPurchaseEvent = bonusShown;
+			if(setup != null) setup();
+		}, folder);
 		player.Tap("BtnShop");
 		Engine.Drain();
 		return player;

@@ -15,6 +15,17 @@ public static class Run
 		UnityEngine.Random.seed = 1;
 		return new Player(Path.Combine(Path.GetTempPath(), "zombie-tests", Guid.NewGuid().ToString("N")));
 	}
+
+	/// <summary>A new player past the tutorial (or a restart on folder), with what setup gives, in the lobby.</summary>
+	public static Player Lobby(Action setup = null, string folder = null)
+	{
+		Player player = folder == null ? NewPlayer() : new Player(folder);
+		GameManager.instance.CompletTutorial = true;
+		if(setup != null) setup();
+		player.Tap("Play");
+		Engine.Drain();
+		return player;
+	}
 }
 
 public class TitleTests

@@ -7,10 +7,7 @@ public class UpgradeTests
 	/// <summary>A new player past the tutorial, with what setup gives, from the lobby on the Upgrade screen.</summary>
 	static Player Upgrade(Action setup = null)
 	{
-		Player player = Run.NewPlayer();
-		GameManager.instance.CompletTutorial = true;
-		if(setup != null) setup();
-		player.Tap("Play");
+		Player player = Run.Lobby(setup);
 		player.Tap("Weapon");
 		Engine.Drain();
 		return player;
