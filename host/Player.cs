@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -31,7 +30,7 @@ public class Player
 
 	public void Wait(float seconds) { Step(Math.Max(1, (int)Math.Ceiling(seconds / Engine.FrameTime))); }
 
-	/// <summary>Presses on NAME and releases one frame later; false when nothing of that name could be found or made.</summary>
+	/// <summary>Presses on NAME and releases one frame later.</summary>
 	public void Tap(string name)
 	{
 		Press(name);
