@@ -34,7 +34,7 @@ public static class Program
 					case "wait": player.Wait(Number(arr[1])); break;
 					case "answer": player.Answer(arr[1]); break;
 					case "show": break;
-					case "quit": return 0;
+					case "quit": UnityEngine.Engine.Quit(); return 0;
 					default: Console.WriteLine("unknown command: " + arr[0]); continue;
 				}
 			}
@@ -42,6 +42,8 @@ public static class Program
 			Console.WriteLine("> " + line);
 			Console.Write(player.Show());
 		}
+		// The end of the input, or the game quit: Unity tells the scripts before the program ends.
+		UnityEngine.Engine.Quit();
 		return 0;
 	}
 

@@ -73,6 +73,7 @@ public class GameManager : MonoBehaviour
 		LoadZombieScript();
 		LoadAchievementScript();
 		LoadTaskScript();
+		AudioListener.volume = OptionSound ? 1 : 0;
 	}
 
 	void OnApplicationQuit()
@@ -192,7 +193,7 @@ public class GameManager : MonoBehaviour
 	#endregion
 
 	#region Option
-	public bool OptionSound { get { return LoadBool(GameData.OPTION_SOUND, true); } set { SaveBool(GameData.OPTION_SOUND, value); } }
+	public bool OptionSound { get { return LoadBool(GameData.OPTION_SOUND, true); } set { SaveBool(GameData.OPTION_SOUND, value); AudioListener.volume = value ? 1 : 0; } }
 	public bool OptionVibration { get { return LoadBool(GameData.OPTION_VIBRATION, true); } set { SaveBool(GameData.OPTION_VIBRATION, value); } }
 	public bool OptionNotification { get { return LoadBool(GameData.OPTION_NOTIFICATION, true); } set { SaveBool(GameData.OPTION_NOTIFICATION, value); } }
 	#endregion

@@ -153,6 +153,25 @@ public class LobbyTests
 	}
 
 	[Fact]
+	public void SoundOffSilencesTheGameAlsoAfterARestartAndOnBringsItBack()
+	{
+		string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "zombie-tests", Guid.NewGuid().ToString("N"));
+		Player player = Lobby(null, folder);
+		player.Tap("Option");
+		player.Tap("BtnSound");
+		Engine.Drain();
+		player.Tap("Close");
+		Assert.DoesNotContain("sound Button", Engine.Drain());
+
+		player = Lobby(null, folder);
+		player.Tap("Option");
+		Assert.DoesNotContain("sound Button", Engine.Drain());
+		player.Tap("BtnSound");
+		player.Tap("Close");
+		Assert.Contains("sound Button", Engine.Drain());
+	}
+
+	[Fact]
 	public void DailyQuestPaysAReachedTaskOnceAndNotAnUnreachedOne()
 	{
 		Player player = Lobby(() => GameManager.instance.TodayTotalKill = 60);

@@ -153,6 +153,20 @@ public class UpgradeTests
 	}
 
 	[Fact]
+	public void EndingTheProgramKeepsBoughtAmmoAndRepairs()
+	{
+		string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "zombie-tests", Guid.NewGuid().ToString("N"));
+		Player player = Run.Lobby(() => { Gun(1).Purchase = true; Gun(1).OverHeat = 90; }, folder);
+		player.Tap("Weapon");
+		foreach(string name in new[] { "BtnOverHeat", "BtnBuy", "BtnAmmo" }) player.Tap(name);
+		Engine.Quit();
+
+		new Player(folder);
+		Assert.Equal(new[] { 20f, 0f }, new[] { Gun(1).TotalBullet, Gun(1).OverHeat });
+		Assert.Equal(720, GameManager.instance.Coin);
+	}
+
+	[Fact]
 	public void EquipPutsTheGunInTheChosenSlotAndUnloadTakesItOut()
 	{
 		Player player = Upgrade(() => Gun(1).Purchase = true);

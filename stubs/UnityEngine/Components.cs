@@ -147,6 +147,12 @@ namespace UnityEngine
 		public void AddForce(Vector3 force, ForceMode mode) { if(!isKinematic) velocity += force / mass; }
 	}
 
+	/// <summary>The master volume: while it is 0 a played sound reports nothing.</summary>
+	public static class AudioListener
+	{
+		public static float volume = 1;
+	}
+
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
@@ -159,10 +165,10 @@ namespace UnityEngine
 		public void Play()
 		{
 			isPlaying = true;
-			Engine.Report("sound " + (clip != null ? clip.name : gameObject.name));
+			PlayOneShot(clip);
 		}
 		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip) { Engine.Report("sound " + (clip != null ? clip.name : gameObject.name)); }
+		public void PlayOneShot(AudioClip clip) { if(AudioListener.volume > 0) Engine.Report("sound " + (clip != null ? clip.name : gameObject.name)); }
 	}
 
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }

@@ -19,6 +19,7 @@ namespace UnityEngine
 		/// <summary>What the stand-ins reported since the last Drain (a sound started, a dialog shown ...).</summary>
 		public static List<string> Reports = new List<string>();
 		public static bool QuitRequested;
+		private static bool s_bQuitSent;
 		public static float FrameTime = 1.0f / 30.0f;
 
 		private class Invocation
@@ -39,7 +40,8 @@ namespace UnityEngine
 			s_listInvoke.Clear();
 			s_strPendingLevel = null;
 			Reports.Clear();
-			QuitRequested = false;
+			QuitRequested = s_bQuitSent = false;
+			AudioListener.volume = 1;
 			Time.Reset();
 			Input.Reset();
 			Resources.Reset();
@@ -79,6 +81,16 @@ namespace UnityEngine
 		}
 
 		public static void Report(string message) { Reports.Add(message); }
+
+		/// <summary>The application ends, as Unity ends it: OnApplicationQuit to every live script, then PlayerPrefs
+		/// written. Once a run; Application.Quit and the host's end call it.</summary>
+		public static void Quit()
+		{
+			if(s_bQuitSent) return;
+			s_bQuitSent = QuitRequested = true;
+			foreach(MonoBehaviour mb in Scripts()) if(Live(mb)) Call(mb, "OnApplicationQuit");
+			PlayerPrefs.Save();
+		}
 
 		/// <summary>Takes what was reported since the last call.</summary>
 		public static List<string> Drain()

@@ -86,7 +86,7 @@ namespace UnityEngine
 		internal static void Reset() { s_strLevel = ""; }
 		public static void LoadLevel(string name) { Engine.RequestLevel(name); }
 		public static AsyncOperation LoadLevelAsync(string name) { Engine.RequestLevel(name); return new AsyncOperation(); }
-		public static void Quit() { Engine.QuitRequested = true; Engine.Report("quit"); }
+		public static void Quit() { Engine.Report("quit"); Engine.Quit(); }
 		public static void OpenURL(string url) { Engine.Report("open " + url); }
 	}
 
