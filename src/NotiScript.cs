@@ -227,8 +227,8 @@ public class NotiScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Tapping Change1 removes the hint and opens the gun-change popup set to slot 1 instead of
-	/// messaging the control.
+	/// Tapping Change1 removes the hint and, when a second gun slot exists, opens the gun-change
+	/// popup set to slot 1 instead of messaging the control.
 	/// </summary>
 	void UpdateGunChange()
 	{
@@ -249,8 +249,12 @@ public class NotiScript : MonoBehaviour
 						GameObject.Destroy(gameObject);
 						GameObject.Destroy(m_oBack);
 						GameObject.Destroy(m_oCursor);
-						GameObject go = PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.GUNCHANGE);
-						go.SendMessage("SetSlot",1);
+						// As SelectWeaponScript's Change1: no popup when only one gun slot exists.
+						if(1 < GameManager.instance.SelectGun.Length)
+						{
+							GameObject go = PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.GUNCHANGE);
+							go.SendMessage("SetSlot",1);
+						}
 					}
 				}
 			}

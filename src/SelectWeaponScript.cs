@@ -245,6 +245,7 @@ public class SelectWeaponScript : MonoBehaviour
 					else if("BtnWeapon" == Name)
 					{
 						GameManager.instance.NextScene("Upgrade");
+						ExitItem();
 					}
 					else if("BtnRepair" == Name)
 					{
@@ -586,7 +587,7 @@ public class SelectWeaponScript : MonoBehaviour
 	#region Item
 	/// <summary>
 	/// Before leaving this screen, each equipped boost is taken out of OnItems and its unit
-	/// returned to stock, so going back or to the shop never consumes a boost.
+	/// returned to stock, so going back, to the shop or to Upgrade never consumes a boost.
 	/// </summary>
 	private void ExitItem()
 	{

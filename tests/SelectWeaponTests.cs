@@ -106,6 +106,18 @@ public class SelectWeaponTests
 	}
 
 	[Fact]
+	public void LeavingForUpgradeGivesTheBoostsBack()
+	{
+		Player player = Select(() => GameManager.instance.ItemPowerUp = 1);
+		player.Tap("Power");
+		player.Tap("BtnEquip");
+		player.Tap("BtnWeapon");
+		Assert.Equal("Upgrade", player.Level);
+		Assert.Equal(1, GameManager.instance.ItemPowerUp);
+		Assert.Empty(GameManager.instance.OnItems);
+	}
+
+	[Fact]
 	public void GunsAreChangedTheSecondSlotBoughtAndAnOverheatedGunRepaired()
 	{
 		Player player = Select(() =>
@@ -223,6 +235,17 @@ public class SelectWeaponTests
 		Assert.Contains("offer wall: shown", Engine.Drain());
 		player.Tap("BtnLife");
 		Assert.True(Shown("REFILL(Clone)"));
+	}
+
+	[Fact]
+	public void WithOneSlotTheGunChangeHintOpensNoPopUp()
+	{
+		Player player = Select(() => GameManager.instance.GetGunData(2).Purchase = true);
+		Assert.Equal("GUN CHANGE", Player.Text("Back/txtDesc"));
+		player.Tap("Change1");
+		Assert.False(Shown("NOTI(Clone)"));
+		Assert.False(Shown("GUNCHANGE(Clone)"));
+		Assert.Equal(new[] { 1 }, GameManager.instance.SelectGun);
 	}
 
 	[Fact]
