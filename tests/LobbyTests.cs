@@ -163,7 +163,10 @@ public class LobbyTests
 		player.Tap("Close");
 		Assert.DoesNotContain("sound Button", Engine.Drain());
 
-		player = Lobby(null, folder);
+		player = new Player(folder);
+		player.Tap("Play");
+		Assert.Equal("Lobby", player.Level);
+		Assert.DoesNotContain("sound Title", Engine.Drain());
 		player.Tap("Option");
 		Assert.DoesNotContain("sound Button", Engine.Drain());
 		player.Tap("BtnSound");

@@ -35,7 +35,12 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject obj = target is Component ? ((Component)target).gameObject : target as GameObject;
-			if(obj != null) obj.transform.root.gameObject.m_bKeep = true;
+			if(obj == null) return;
+			// A level file's top object holds the scene's root objects: one kept leaves it, as it stands alone in Unity.
+			Transform t = obj.transform;
+			while(t.parent != null && t.parent.parent != null) t = t.parent;
+			t.parent = null;
+			t.gameObject.m_bKeep = true;
 		}
 		public static Object FindObjectOfType(Type type)
 		{
