@@ -114,12 +114,12 @@ public class BuyScript : MonoBehaviour {
     }
     
     /// <summary>
-    /// Called by iTween each frame with the tweened value; the int is scaled to an alpha of 0 to 1.
+    /// Called by iTween each frame with the tweened float; it is scaled to an alpha of 0 to 1.
     /// </summary>
-    private void OnUpdateScreen(int iValue)
+    private void OnUpdateScreen(float fValue)
     {
         Color backColor = Color.black;
-        backColor.a = (float)iValue / 255f;
+        backColor.a = fValue / 255f;
         m_sBack.SetColor(backColor); 
     }
     
@@ -501,6 +501,10 @@ public class BuyScript : MonoBehaviour {
             
             case PURCHASECATEGORY.GUNBUY:
                 PurchaseGun();
+            break;
+
+            case PURCHASECATEGORY.GUNAMMO:
+                m_gData.TotalBullet += m_gData.Catridge;
             break;
 
             case PURCHASECATEGORY.SHOPITEM:

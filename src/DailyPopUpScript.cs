@@ -46,10 +46,10 @@ public class DailyPopUpScript : MonoBehaviour {
         iTween.ValueTo(gameObject, ht);
     }
     
-    private void OnUpdateScreen(int iValue)
+    private void OnUpdateScreen(float fValue)
     {
         Color backColor = Color.black;
-        backColor.a = (float)iValue / 255f;
+        backColor.a = fValue / 255f;
         m_sBack.SetColor(backColor); 
     }
     

@@ -99,9 +99,9 @@ public class DailyQuestScript : MonoBehaviour {
 	/// <summary>
 	/// iTween passes the tweened value; dividing by 255 maps it to an alpha between 0 and 1.
 	/// </summary>
-	void OnUpdateScreen( int iValue ) {
+	void OnUpdateScreen( float fValue ) {
 		Color __color = Color.black;
-		__color.a = iValue/255f;
+		__color.a = fValue/255f;
 		m_sBack.SetColor( __color );
 	}
 

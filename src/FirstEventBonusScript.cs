@@ -31,9 +31,9 @@ public class FirstEventBonusScript : MonoBehaviour {
 		m_bPurchase = true;
 	}
 
-	void OnUpdateScreen( int iValue ) {
+	void OnUpdateScreen( float fValue ) {
 		Color __color = Color.black;
-		__color.a = iValue/255f;
+		__color.a = fValue/255f;
 		m_sBack.SetColor( __color );
 	}
 

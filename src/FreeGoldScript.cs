@@ -34,9 +34,9 @@ public class FreeGoldScript : MonoBehaviour {
 		SoundManager.instance.Play( 20, false );
 	}
 
-	void OnUpdateScreen( int iValue ) {
+	void OnUpdateScreen( float fValue ) {
 		Color __color = Color.black;
-		__color.a = iValue/255f;
+		__color.a = fValue/255f;
 		m_sBack.SetColor( __color );
 	}
 

@@ -467,11 +467,15 @@ public class GameManager : MonoBehaviour
 	public int DailyBonusCount { get { return PlayerPrefs.GetInt(GameData.NAME_DAILYBONUSCOUNT, 0); } set { PlayerPrefs.SetInt(GameData.NAME_DAILYBONUSCOUNT, value); } }
 	public int DailyBonusTodayCount { get { return PlayerPrefs.GetInt(GameData.NAME_DAILYBONUSTODAYCOUNT, 0); } set { PlayerPrefs.SetInt(GameData.NAME_DAILYBONUSTODAYCOUNT, value); } }
 	/// <summary>
-	/// The last visit, as DateTime.ToBinary digits; a new player's is now.
+	/// The last awarded visit, as DateTime.ToBinary digits; a new player's is the first visit, kept on first read.
 	/// </summary>
 	public string DailyBonusLastDay
 	{
-		get { return PlayerPrefs.GetString(GameData.NAME_DAILYBONUS_LASTDAY, DateTime.Now.ToBinary().ToString()); }
+		get
+		{
+			if(!PlayerPrefs.HasKey(GameData.NAME_DAILYBONUS_LASTDAY)) DailyBonusLastDay = DateTime.Now.ToBinary().ToString();
+			return PlayerPrefs.GetString(GameData.NAME_DAILYBONUS_LASTDAY);
+		}
 		set { PlayerPrefs.SetString(GameData.NAME_DAILYBONUS_LASTDAY, value); }
 	}
 

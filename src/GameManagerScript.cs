@@ -1208,7 +1208,7 @@ public class GameManagerScript : MonoBehaviour {
 		} else if (Input.GetKeyUp (KeyCode.L)) {
 			SoundManager.instance.Play(0,false);
 			LifeUp ();
-		}else if(Input.GetKeyUp(KeyCode.C))	{
+		}else if(Input.GetKeyUp(KeyCode.C) && GameManager.instance.CanGunChange())	{
 			SoundManager.instance.Play(0,false);
 			ChangeSlotGun();
 		}
@@ -1702,12 +1702,12 @@ public class GameManagerScript : MonoBehaviour {
 				}else
 				{
 					m_gData.TotalBullet = 100;
+					SetReload (true);
+					return;
 				}
 			}
 		}
 		
-		// When infinite ammo refilled the reserve, the magazine can still be 0 at this point and
-		// goes to -1.
 		m_gData.Bullet--;
 
 		RaycastHit hit;

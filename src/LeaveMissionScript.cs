@@ -26,9 +26,9 @@ public class LeaveMissionScript : MonoBehaviour {
 		iTween.ValueTo( gameObject, __hash );
 	}
 
-	void OnUpdateScreen( int iValue ) {
+	void OnUpdateScreen( float fValue ) {
 		Color __color = Color.black;
-		__color.a = iValue/255f;
+		__color.a = fValue/255f;
 		m_sBack.SetColor( __color );
 	}
 

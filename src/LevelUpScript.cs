@@ -173,10 +173,10 @@ public class LevelUpScript : MonoBehaviour
 	/// <summary>
 	/// iTween update callback; the tweened value 0..225 is turned into an alpha of 0..~0.88.
 	/// </summary>
-	void OnUpdateScreen(int iValue)
+	void OnUpdateScreen(float fValue)
 	{
 		Color color = Color.black;
-		color.a = iValue/255f;
+		color.a = fValue/255f;
 		m_sBack.SetColor(color);
 	}
 

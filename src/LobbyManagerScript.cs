@@ -108,11 +108,9 @@ public class LobbyManagerScript : MonoBehaviour {
 			string	StrQuitTime = DateTime.Now.ToBinary().ToString();
 			TimeSpan tSpan = DateTime.Now - LastTime; 
 	
-			// The timestamp is overwritten before comparing, so every lobby visit resets the gap.
+			// The gap runs from the last awarded visit, which only an award moves on.
 			// Example: visits 1.5 days apart count as 1 day and extend the streak; 2+ days
 			// restarts it at 1; under a day changes nothing.
-			GameManager.instance.DailyBonusLastDay = StrQuitTime;
-
 			if(1 == tSpan.Days) {
 				GameManager.instance.DailyBonusCount += 1;
 				bATTENDEVENT = true;
@@ -128,6 +126,7 @@ public class LobbyManagerScript : MonoBehaviour {
 
 
 			if(bATTENDEVENT) {
+				GameManager.instance.DailyBonusLastDay = StrQuitTime;
 				m_arrPopUp.Add(POPUP_CATEGORY.DAILY);
 				GameManager.instance.DailyBonusTodayCount = 0;
 			}

@@ -74,12 +74,11 @@ public class MissionCompleteScript : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// iTween passes the tweened float; with an int parameter the alpha moves in whole steps, e.g.
-	/// 95 gives 95/255, about 0.37.
+	/// iTween passes the tweened float, e.g. 95 gives 95/255, about 0.37.
 	/// </summary>
-	void OnUpdateScreen(int iValue)
+	void OnUpdateScreen(float fValue)
 	{
-		m_cBlack.a = iValue / 255.0f;
+		m_cBlack.a = fValue / 255.0f;
 		m_sBack.SetColor(m_cBlack);
 	}
 	

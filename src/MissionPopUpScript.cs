@@ -135,10 +135,10 @@ public class MissionPopUpScript : MonoBehaviour
 		m_tDifficultShadow.text = "BATTLE " + iBattle.ToString();
 	}
 
-	void OnUpdateScreen(int iValue)
+	void OnUpdateScreen(float fValue)
 	{
 		Color color = Color.black;
-		color.a = iValue/255f;
+		color.a = fValue/255f;
 		m_sBack.SetColor(color);
 	}
 

@@ -44,10 +44,10 @@ public class OptionScript : MonoBehaviour
    /// iTween callback for each value step; the value is divided by 255 to give alpha, so 225 gives
    /// about 0.88.
    /// </summary>
-   private void OnUpdateScreen(int iValue)
+   private void OnUpdateScreen(float fValue)
    {
         Color Color = Color.black;       
-        Color.a = iValue / 255.0f;
+        Color.a = fValue / 255.0f;
         m_sBack.SetColor(Color);   
    }
     /// <summary>

@@ -65,10 +65,10 @@ public class PauseScript : MonoBehaviour
     {
         enabled = true;
     }
-    private void OnUpdateScreen(int iValue)
+    private void OnUpdateScreen(float fValue)
     {
         Color Color = Color.black;       
-        Color.a = iValue / 255.0f;
+        Color.a = fValue / 255.0f;
         m_sBack.SetColor(Color);   
    }
     /// <summary>

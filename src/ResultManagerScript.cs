@@ -80,7 +80,8 @@ public class ResultManagerScript : MonoBehaviour
 		m_iRewardCash = GameManager.instance.ResultData.RewardCash;
 
 		// Clearing the furthest unlocked stage of the selected level gives one extra cash.
-		if (GameManager.instance.CompleteLevel == GameManager.instance.SelectLevel && 
+		if (GameManager.instance.ResultData.Complete &&
+			GameManager.instance.CompleteLevel == GameManager.instance.SelectLevel && 
 			GameManager.instance.CompleteStage == GameManager.instance.Stage)
 		{
 			m_iRewardCash++;

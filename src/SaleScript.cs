@@ -74,10 +74,10 @@ public class SaleScript : MonoBehaviour
              yield return new WaitForEndOfFrame();
         }
     }
-   private void OnUpdateScreen(int iValue)
+   private void OnUpdateScreen(float fValue)
    {
         Color Color = Color.black;       
-        Color.a = iValue / 255.0f;
+        Color.a = fValue / 255.0f;
         m_sBack.SetColor(Color);   
    }
       private void UpdateInputCheck()

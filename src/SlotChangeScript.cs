@@ -201,7 +201,7 @@ public class SlotChangeScript : MonoBehaviour {
 							if(1 < iArrGuns.Length) {
 
 								// Slot 1 cannot be filled while slot 0 is empty.
-								if(0 == iArrGuns[0]) {
+								if(0 >= iArrGuns[0]) {
 									// slot0 zero .. cant set zero
 									return;
 								}

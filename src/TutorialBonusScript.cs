@@ -36,10 +36,10 @@ public class TutorialBonusScript : MonoBehaviour {
 	/// <summary>
 	/// iTween passes the tweened value here each update, and it is mapped to alpha as value/255.
 	/// </summary>
-	void OnUpdateScreen(int iValue) {
+	void OnUpdateScreen(float fValue) {
 		
 		Color color = Color.black;
-		color.a = iValue/255f;
+		color.a = fValue/255f;
 		m_sBack.SetColor(color);
 	}
 	

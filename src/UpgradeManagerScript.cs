@@ -482,6 +482,8 @@ public class UpgradeManagerScript : MonoBehaviour
 		if( 0 < iPhoneToMouse.touchCount )
 		{
 			iPhoneToMouse.pos t = iPhoneToMouse.GetTouch( 0 );
+			// Each new touch starts as no drag; only one that begins on a gun scrolls the list.
+			if( t.phase == TouchPhase.Began ) m_bGunMove = false;
 			//The position that on screen we will touch.
 			
 			RaycastHit hit;

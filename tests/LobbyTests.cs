@@ -116,6 +116,8 @@ public class LobbyTests
 		Assert.Equal(paid, Shown("DAILY(Clone)"));
 		Assert.Equal(after, GameManager.instance.DailyBonusCount);
 		Assert.Equal(1000 + (paid ? GameData.DailyBonusCoin[after - 1] : 0), GameManager.instance.Coin);
+		// Only an award moves the day on; a visit under a day later keeps the gap growing.
+		Assert.Equal(paid, DateTime.Now - DateTime.FromBinary(long.Parse(GameManager.instance.DailyBonusLastDay)) < TimeSpan.FromHours(1));
 	}
 
 	[Fact]

@@ -120,7 +120,7 @@ public class ResultTests
 	[Fact]
 	public void ALostMissionPaysItsCoinAndCountsItsKillsButNoMissionOrStage()
 	{
-		Player player = Result(false, 4, 300, () => { GM.Stage = 0; GM.FailedCount = 2; });
+		Player player = Result(false, 4, 300, () => GM.FailedCount = 2);
 		Assert.Equal(new[] { "MISSION FAILED", "4", "300", "4/50" }, new[] { "txtMissionResult", "txtKillCount", "txtMoneyCount", "txtLevelCount" }.Select(Player.Text));
 		Assert.Contains("sound Fail", Engine.Drain());
 		Assert.Equal(new[] { 1300, 0, 4, 4, 5, 0, 1, 2 }, new[] { GM.Coin, GM.Cash, GM.Exp, GM.TotalKill, GM.TotalMissions, GM.TodayTotalMission, GM.CompleteStage, GM.FailedCount });

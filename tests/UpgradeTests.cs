@@ -130,6 +130,12 @@ public class UpgradeTests
 		Assert.Equal("NOT ENOUGH COIN", Player.Text("BUYITEM(Clone)/txtTitle"));
 		Assert.Equal("100", Player.Text("BUYITEM(Clone)/Money/txtCount"));
 		Assert.Equal(20, Gun(1).TotalBullet);
+
+		// Coins that arrive while the pop-up is open buy the cartridge there.
+		GameManager.instance.Coin = 100;
+		player.Tap("BtnBuy");
+		Assert.Equal(new[] { 0, 40 }, new[] { GameManager.instance.Coin, Gun(1).TotalBullet });
+		Assert.Equal("40", Player.Text("TotalAmmo/txtRate"));
 	}
 
 	[Fact]
