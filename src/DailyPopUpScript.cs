@@ -16,13 +16,6 @@ public class DailyPopUpScript : MonoBehaviour {
         m_sBack.SetColor(backColor);
         
         
-        // DailyBonusCount is 1-based; zero would index -1 and throw.
-        int iDayCount = GameManager.instance.DailyBonusCount - 1;
-        int iCount = GameData.DailyBonusCoin[iDayCount];
-        
-        // Coins are granted in Start, so each instantiation of this popup pays the bonus again.
-        GameManager.instance.Coin += iCount;
-        
         Color enableColor = new Color(50f / 255f, 150f / 255f, 250f / 255f);
         Color disableColor = new Color(180f / 255f, 20f / 255f, 20f / 255f);
         // Only Day1 to Day5 exist as children; a count of 6 or more highlights none.

@@ -1533,8 +1533,9 @@ public class GameManagerScript : MonoBehaviour {
 			iCoin = enemyscript.GetCoin();
 			
 			// The headshot bonus of +10 coins and its popup appear on every head hit that does not
-			// return CRITICAL. A CRITICAL result is handled by the block further down.
-			if(eReaction != DAMAGEREACTION.CRITICAL) {
+			// return CRITICAL, or NONE from a hidden enemy not yet started or a dead one. A CRITICAL
+			// result is handled by the block further down.
+			if(eReaction != DAMAGEREACTION.CRITICAL && eReaction != DAMAGEREACTION.NONE) {
 				GameObject oCri = (GameObject)Instantiate(CRITICAL);
 				oCri.GetComponent<TextMesh>().text = "HEADSHOT +10Z";
 				oCri.renderer.material.color = Color.cyan;

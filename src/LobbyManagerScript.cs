@@ -125,7 +125,9 @@ public class LobbyManagerScript : MonoBehaviour {
 			}
 
 
+			// The day's coin is paid with the award, as a popup shown before DAILY may leave the lobby.
 			if(bATTENDEVENT) {
+				GameManager.instance.Coin += GameData.DailyBonusCoin[GameManager.instance.DailyBonusCount - 1];
 				GameManager.instance.DailyBonusLastDay = StrQuitTime;
 				m_arrPopUp.Add(POPUP_CATEGORY.DAILY);
 				GameManager.instance.DailyBonusTodayCount = 0;

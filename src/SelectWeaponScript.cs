@@ -44,6 +44,8 @@ public class SelectWeaponScript : MonoBehaviour
 	private GameObject	m_oHealth;
 	
 	private bool m_bGunRefair = false;
+	// Set when Play opens the loading screen; the equipped boosts then go into the battle.
+	private bool m_bPlay = false;
 	
 	private Color cEquip = new Color(60.0f / 255.0f, 210.0f / 255.0f, 200.0f / 255.0f, 1.0f);
 	private Color cUnEquip = new Color(60.0f / 255.0f, 210.0f / 255.0f, 200.0f / 255.0f, 0.0f);
@@ -291,6 +293,7 @@ public class SelectWeaponScript : MonoBehaviour
 								}
 							}
 							
+							m_bPlay = true;
 							PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.LOADING);
 						}
 					}
@@ -620,6 +623,18 @@ public class SelectWeaponScript : MonoBehaviour
 					break;
 				}
 			}
+		}
+	}
+	
+	/// <summary>
+	/// A popup that leaves for another screen, such as the shop from a buy or refill popup, skips
+	/// the exits above, so the boosts are given back here unless they go into the battle.
+	/// </summary>
+	void OnDestroy()
+	{
+		if(!m_bPlay)
+		{
+			ExitItem();
 		}
 	}
 	

@@ -23,7 +23,8 @@ public class ZombieSpeedChangeScript : ZombieRagdollScript
 
 	public override DAMAGEREACTION Damage(float fDamage, DAMAGE eDamage, Vector3 vHit, GUNTYPE gType, bool bCritical)
 	{
-		if(m_bChange == false)
+		// A bomb also hits the hidden ones not yet started; they keep their slow start.
+		if(m_bChange == false && m_bStart)
 		{
 			m_bChange = true;
 			// Reads the current speed, so a speed-up buff applied earlier carries over.

@@ -70,9 +70,10 @@ public class ZombieThrowScript : ZombieRagdollScript
 
 	public override IEnumerator AttackUser()
 	{
-		// A fixed 0.1 second delay, in place of AttackAniTime. Before start, nothing is spawned.
+		// A fixed 0.1 second delay, in place of AttackAniTime. Before start, or after a death or
+		// pause in the meantime, nothing is spawned.
 		yield return new WaitForSeconds(0.1f);
-		if(m_bStart)
+		if(m_bStart && m_bDie == false && m_bPause == false)
 		{
 			GameObject oFire = Instantiate(FIRE) as GameObject;
 

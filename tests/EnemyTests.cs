@@ -127,6 +127,32 @@ public class EnemyTests
 		Assert.False(shot.GetComponent<Rigidbody>().isKinematic);
 		player.Wait(1);
 		Assert.True(shot == null);
+
+		// Killed as its next throw starts, it throws nothing more.
+		Func<GameObject[]> shots = () => GameObject.FindGameObjectsWithTag("ENEMYSHOT");
+		GameObject[] seen = shots();
+		Assert.True(BattleTests.WaitUntil(player, () => shots().Except(seen).Any(), 5));
+		Engine.Drain();
+		bool bThrow = false;
+		Assert.True(BattleTests.WaitUntil(player, () => bThrow = bThrow || Engine.Drain().Contains("sound Puck"), 5));
+		seen = shots();
+		thrower.Damage(10000, DAMAGE.HEAD, Vector3.zero, RIFE, false);
+		player.Wait(0.5f);
+		Assert.Empty(shots().Except(seen));
+	}
+
+	[Fact]
+	public void AHiddenEnemyYetToStartKeepsItsSlowStartUnderABombAndPaysNoHeadshot()
+	{
+		Player player = Fight(1, "8:0:99", "", () => GM.ItemBomb = 1);
+		player.Wait(1);
+		ZombieSpeedChangeScript slow = (ZombieSpeedChangeScript)UnityEngine.Object.FindObjectOfType(typeof(ZombieSpeedChangeScript));
+		player.Tap("Bomb");
+		Assert.NotEqual("SpeedChange", Material(slow));
+		string money = Player.Text("txtMoney");
+		BattleTests.AimAt(player, slow.transform.Find("Head").position);
+		player.Tap("Fire");
+		Assert.Equal(money, Player.Text("txtMoney"));
 	}
 
 	[Fact]

@@ -123,10 +123,12 @@ public class LobbyTests
 	[Fact]
 	public void SaleIsQueuedOncePerRunWhileItRuns()
 	{
-		Player player = Lobby(() => PlayerPrefs.SetInt("REMOTE_SALE", 1));
+		Player player = Lobby(() => { PlayerPrefs.SetInt("REMOTE_SALE", 1); GameManager.instance.DailyBonusLastDay = DateTime.Now.AddDays(-1.1).ToBinary().ToString(); });
 		Assert.True(Shown("SALE(Clone)"));
 		player.Tap("OK");
 		Assert.Equal("Shop", player.Level);
+		// The daily award queued behind the sale is paid although its popup never opened.
+		Assert.Equal(1000 + GameData.DailyBonusCoin[0], GameManager.instance.Coin);
 		BackToLobby(player);
 		Assert.False(Shown("SALE(Clone)"));
 

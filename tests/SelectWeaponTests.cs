@@ -105,14 +105,16 @@ public class SelectWeaponTests
 		Assert.Empty(GameManager.instance.OnItems);
 	}
 
-	[Fact]
-	public void LeavingForUpgradeGivesTheBoostsBack()
+	[Theory]
+	[InlineData("Upgrade", "BtnWeapon")]
+	[InlineData("Shop", "InventoryLock", "BtnBuy")]
+	public void LeavingForUpgradeOrThroughAPopUpGivesTheBoostsBack(string level, params string[] taps)
 	{
 		Player player = Select(() => GameManager.instance.ItemPowerUp = 1);
 		player.Tap("Power");
 		player.Tap("BtnEquip");
-		player.Tap("BtnWeapon");
-		Assert.Equal("Upgrade", player.Level);
+		foreach(string tap in taps) player.Tap(tap);
+		Assert.Equal(level, player.Level);
 		Assert.Equal(1, GameManager.instance.ItemPowerUp);
 		Assert.Empty(GameManager.instance.OnItems);
 	}
