@@ -247,7 +247,6 @@ public class SelectWeaponScript : MonoBehaviour
 					else if("BtnWeapon" == Name)
 					{
 						GameManager.instance.NextScene("Upgrade");
-						ExitItem();
 					}
 					else if("BtnRepair" == Name)
 					{
@@ -627,8 +626,8 @@ public class SelectWeaponScript : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// A popup that leaves for another screen, such as the shop from a buy or refill popup, skips
-	/// the exits above, so the boosts are given back here unless they go into the battle.
+	/// Every way off this screen gives the boosts back here unless they go into the battle: BtnWeapon,
+	/// and a popup that leaves for another screen, such as the shop from a buy or refill popup.
 	/// </summary>
 	void OnDestroy()
 	{
