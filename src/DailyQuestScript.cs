@@ -22,7 +22,7 @@ public class DailyQuestScript : MonoBehaviour {
 
 		Hashtable __hash = new Hashtable();
 		__hash["time"] = 0.6f;
-		__hash["easetype"] = iTween.EaseType.deceleratingCube;
+		__hash["easetype"] = iTween.EaseType.easeOutCubic;
 		__hash["from"] = 0f;
 		// The tween drives the backdrop alpha from 0 to 225, which OnUpdateScreen turns into
 		// 225/255, so the backdrop ends slightly see-through.

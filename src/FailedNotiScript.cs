@@ -27,7 +27,7 @@ public class FailedNotiScript : MonoBehaviour {
 
 		Hashtable __hash = new Hashtable();
 		__hash["time"] = 0.6f;
-		__hash["easetype"] = iTween.EaseType.deceleratingCube;
+		__hash["easetype"] = iTween.EaseType.easeOutCubic;
 		__hash["from"] = 0f;
 		__hash["to"] = 225f;
 		__hash["onupdate"] = "OnUpdateScreen";

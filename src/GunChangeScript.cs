@@ -25,7 +25,7 @@ public class GunChangeScript : MonoBehaviour {
 		
 		Hashtable __hash = new Hashtable();
 		__hash["time"] = 0.3f;
-		__hash["easetype"] = iTween.EaseType.deceleratingCube;
+		__hash["easetype"] = iTween.EaseType.easeOutCubic;
 		__hash["from"] = 0f;
 		__hash["to"] = 225f;
 		__hash["onupdate"] = "OnUpdateScreen";

@@ -12,7 +12,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { linear, spring, easeInSine, easeInOutSine, easeInQuart, easeInBounce, deceleratingCube }
+	public enum EaseType { linear, spring, easeInSine, easeInOutSine, easeInQuart, easeInBounce, easeOutCubic }
 
 	public enum LoopType { none, loop, pingPong }
 
@@ -321,7 +321,7 @@ public class iTween : MonoBehaviour
 			return (1 - (float)System.Math.Cos(t * System.Math.PI)) / 2;
 		case EaseType.easeInQuart:
 			return t * t * t * t;
-		case EaseType.deceleratingCube:
+		case EaseType.easeOutCubic:
 			return 1 - u * u * u;
 		case EaseType.spring:		// overshoots, then settles
 			return 1 - (float)System.Math.Cos(t * System.Math.PI * 2.5) * u * u;
