@@ -40,7 +40,7 @@ public class BonusScript : MonoBehaviour {
 
 	void Awake()
 	{
-		SoundManager.instance.Play(27);
+		SoundManager.instance.Play((int)SOUNDINDEX.BONUS);
 	}
 
 	/// <summary>
@@ -118,7 +118,7 @@ public class BonusScript : MonoBehaviour {
 	void CompleteStart()
 	{
 		m_bCompletStart	= true;
-		SoundManager.instance.Play(2);
+		SoundManager.instance.Play((int)SOUNDINDEX.BULLETHITMETAL);
 	}
 
 	void Complete()
@@ -137,7 +137,7 @@ public class BonusScript : MonoBehaviour {
 				m_bCompletWait	= true;
 				// Stops the entry tween so it cannot fight the exit move.
 				iTween.Stop(m_oControl);
-				SoundManager.instance.Play(27);
+				SoundManager.instance.Play((int)SOUNDINDEX.BONUS);
 				Hashtable	ht			= new Hashtable();
 				ht["time"]				= MOVE;
 				ht["delay"]				= 0.1f;

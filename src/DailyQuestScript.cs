@@ -140,12 +140,12 @@ public class DailyQuestScript : MonoBehaviour {
 				if( Physics.Raycast( __ray, out __hit ) ) {
 					string __name = __hit.collider.gameObject.name;
 					if( "Close" == __name ) {
-						SoundManager.instance.Play( 0, false );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON, false );
 						PopUpManager.instance.DeletePopUP( gameObject );
 						Destroy( gameObject );
 					}
 					if( __name.Contains( "BtnTask" ) ) {
-						SoundManager.instance.Play( 0, false );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON, false );
 						DailyTaskData __task = GameManager.instance.GetTask();
 						for( int i = 0; i < 3; i++ ) {
 							// The button was named with its slot index.

@@ -131,7 +131,7 @@ public class FailedNotiScript : MonoBehaviour {
 				if( Physics.Raycast( __ray, out __hit ) ) {
 					string __name = __hit.collider.gameObject.name;
 					if( "OK" == __name ) {
-						SoundManager.instance.Play( 0, false );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON, false );
 						if( m_bUpgradeScene ) {
 							GameManager.instance.NextScene( "Upgrade" );
 						}

@@ -66,7 +66,7 @@ public class FirstEventBonusScript : MonoBehaviour {
 				if( Physics.Raycast( __ray, out __hit ) ) {
 					string __name = __hit.collider.gameObject.name;
 					if( "Close" == __name ) {
-						SoundManager.instance.Play( 0, false );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON, false );
 						PopUpManager.instance.DeletePopUP( gameObject );
 						// Destroy is deferred to the end of the frame, so the scene change below
 						// still runs.

@@ -30,8 +30,8 @@ public class FreeGoldScript : MonoBehaviour {
 		__hash["onupdatetarget"] = gameObject;
 		iTween.ValueTo( gameObject, __hash );
 
-		// Sound 20 plays as soon as the pop-up is created.
-		SoundManager.instance.Play( 20, false );
+		// The LEVELUP sound plays as soon as the pop-up is created.
+		SoundManager.instance.Play( (int)SOUNDINDEX.LEVELUP, false );
 	}
 
 	void OnUpdateScreen( float fValue ) {
@@ -74,7 +74,7 @@ public class FreeGoldScript : MonoBehaviour {
 				if( Physics.Raycast( __ray, out __hit ) ) {
 					string __name = __hit.collider.gameObject.name;
 					if( "Close" == __name ) {
-						SoundManager.instance.Play( 0, false );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON, false );
 						PopUpManager.instance.DeletePopUP( gameObject );
 						Destroy( gameObject );
 					}

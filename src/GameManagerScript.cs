@@ -390,7 +390,7 @@ public class GameManagerScript : MonoBehaviour {
 				if(m_dBattleData.fContent - 10.0f <= m_fTimeSurvival) {
 					SetHurryUp();
 					m_bHurryUp = true;
-					SoundManager.instance.Play(16,true);
+					SoundManager.instance.Play((int)SOUNDINDEX.CLOCKLOOP,true);
 				}
 			}
 
@@ -1133,31 +1133,31 @@ public class GameManagerScript : MonoBehaviour {
 				if (touch.phase == TouchPhase.Began) {
 					
 					if ("Pause" == strTouchName) {
-						SoundManager.instance.Play(0,false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON,false);
 						PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.PAUSE);
 						return;
 					} else if ("Reload" == strTouchName) {
-						SoundManager.instance.Play(0,false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON,false);
 						SetReload (true);
 						return;
 					} else if ("Bomb" == strTouchName) {
-						SoundManager.instance.Play(0,false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON,false);
 						Bomb (false);
 						return;
 					} else if ("Life" == strTouchName) {
-						SoundManager.instance.Play(0,false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON,false);
 						LifeUp ();
 						return;
 					} else if ("Change" == strTouchName) {
-						SoundManager.instance.Play(0,false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON,false);
 						ChangeSlotGun ();
 						return;
 					} else if ("Bullet" == strTouchName) {
-						SoundManager.instance.Play(0,false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON,false);
 						PurchaseBullet ();
 						return;
 					} else if ("Steam" == strTouchName) {
-						SoundManager.instance.Play(0,false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON,false);
 						StartFiver();
 						return;
 					} else if ("Fire" == strTouchName) {
@@ -1197,19 +1197,19 @@ public class GameManagerScript : MonoBehaviour {
 		} else if (Input.GetKeyUp (KeyCode.P)) {
 			PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.PAUSE);
 		} else if (Input.GetKeyUp (KeyCode.R)) {
-			SoundManager.instance.Play(0,false);
+			SoundManager.instance.Play(eSOUNDINDEX.BUTTON,false);
 			SetReload (true);
 		} else if (Input.GetKeyUp (KeyCode.E)) {
-			SoundManager.instance.Play(0,false);
+			SoundManager.instance.Play(eSOUNDINDEX.BUTTON,false);
 			PurchaseBullet ();
 		} else if (Input.GetKeyUp (KeyCode.B)) {
-			SoundManager.instance.Play(0,false);
+			SoundManager.instance.Play(eSOUNDINDEX.BUTTON,false);
 			Bomb(false);
 		} else if (Input.GetKeyUp (KeyCode.L)) {
-			SoundManager.instance.Play(0,false);
+			SoundManager.instance.Play(eSOUNDINDEX.BUTTON,false);
 			LifeUp ();
 		}else if(Input.GetKeyUp(KeyCode.C) && GameManager.instance.CanGunChange())	{
-			SoundManager.instance.Play(0,false);
+			SoundManager.instance.Play(eSOUNDINDEX.BUTTON,false);
 			ChangeSlotGun();
 		}
 		
@@ -1242,7 +1242,7 @@ public class GameManagerScript : MonoBehaviour {
 				RaycastHit hit;
 				Ray ray = m_cUi.ScreenPointToRay(touch.position);
 				if (Physics.Raycast(ray, out hit)) {
-					SoundManager.instance.Play(0,false);
+					SoundManager.instance.Play(eSOUNDINDEX.BUTTON,false);
 					string strTouchName = hit.collider.gameObject.name;
 					if ("Pause" == strTouchName) {
 						PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.PAUSE);
@@ -1281,7 +1281,7 @@ public class GameManagerScript : MonoBehaviour {
 			m_bMaxFever = false;
 			m_sSteamPack.SetColor(Color.red);
 			m_fFeverTime = 0.0f;
-			SoundManager.instance.Play(29,false);
+			SoundManager.instance.Play((int)SOUNDINDEX.FEVER,false);
 			m_oUi.audio.pitch = 1.2f;
 		}
 	}
@@ -1523,7 +1523,7 @@ public class GameManagerScript : MonoBehaviour {
 				GameObject OBlood = (GameObject)Instantiate (m_oShootBlood, hit.point, transform.rotation);
 			}else
 			{
-				SoundManager.instance.Play(2,false);
+				SoundManager.instance.Play((int)SOUNDINDEX.BULLETHITMETAL,false);
 			}
 		} 
 		else if (hit.collider.CompareTag ("EnemyHead")) {
@@ -1589,12 +1589,12 @@ public class GameManagerScript : MonoBehaviour {
 				GameObject OBlood = (GameObject)Instantiate (m_oShootBlood, hit.point, transform.rotation);
 			}else
 			{
-				SoundManager.instance.Play(2,false);
+				SoundManager.instance.Play((int)SOUNDINDEX.BULLETHITMETAL,false);
 			}
 		} 
 		else if (hit.collider.CompareTag ("ENEMYSHOT")) {
 			hit.collider.SendMessage ("Shot", hit.point);
-			SoundManager.instance.Play(2,false);
+			SoundManager.instance.Play((int)SOUNDINDEX.BULLETHITMETAL,false);
 		}
 		else if (hit.collider.name.Contains ("ITEMBOX")) {
 			Destroy(hit.collider.gameObject);
@@ -1641,7 +1641,7 @@ public class GameManagerScript : MonoBehaviour {
 			args["easetype"] = iTween.EaseType.easeInBounce;
 			iTween.MoveTo(_InstantiatedCritical, args);
 			
-			SoundManager.instance.Play(21,false);
+			SoundManager.instance.Play((int)SOUNDINDEX.ONESHOT,false);
 			m_iGetCoin += iCoin;
 			if (DAMAGE.HEAD == eDamage) {
 				GameManager.instance.ResultData.HeadShot += 1;
@@ -1661,11 +1661,11 @@ public class GameManagerScript : MonoBehaviour {
 			if( (int)m_dBattleData.Mode == (int)GAMEMODE.KILLZOMBIE ) {
 				int iRemain = (int)m_dBattleData.fContent - m_iTotalKill;
 				if(3 == iRemain) {
-					SoundManager.instance.Play(17,false);
+					SoundManager.instance.Play((int)SOUNDINDEX.ANNOUNCER3,false);
 				}else if(2 == iRemain) {
-					SoundManager.instance.Play(18,false);
+					SoundManager.instance.Play((int)SOUNDINDEX.ANNOUNCER2,false);
 				}else if(1 == iRemain) {
-					SoundManager.instance.Play(19,false);
+					SoundManager.instance.Play((int)SOUNDINDEX.ANNOUNCER1,false);
 				}
 			}
 		}
@@ -1686,7 +1686,7 @@ public class GameManagerScript : MonoBehaviour {
 				return;
 			} else {
 				if (!m_bItemInfinityBullet) {
-					SoundManager.instance.Play(3,false);
+					SoundManager.instance.Play((int)SOUNDINDEX.EMPTY,false);
 					
 					if (!m_bEmpty) {
 						Hashtable argsDummy = new Hashtable();
@@ -2184,7 +2184,7 @@ public class GameManagerScript : MonoBehaviour {
 		bool bLast = false;
 		float fTime = 2.0f;
 		if (( m_iTotalBattle - 1 ) == m_iCurBattleCount) {
-			SoundManager.instance.Play(6,false);
+			SoundManager.instance.Play((int)SOUNDINDEX.WARNING,false);
 			bLast = true;
 			fTime = 3.0f;
 		}
@@ -2311,7 +2311,7 @@ public class GameManagerScript : MonoBehaviour {
 			scale.x = fG;
 			m_oArmorGage.transform.localScale = scale;
 
-			SoundManager.instance.Play(5,false);
+			SoundManager.instance.Play((int)SOUNDINDEX.PLAYERDAMAGE,false);
 			if(m_bVibration) {
 				PlatformManager.instance.Vibration();
 			}
@@ -2326,7 +2326,7 @@ public class GameManagerScript : MonoBehaviour {
 			MissionComplete (false);
 		} else {
 			ViewGage ();
-			SoundManager.instance.Play(5,false);
+			SoundManager.instance.Play((int)SOUNDINDEX.PLAYERDAMAGE,false);
 			if(m_bVibration) {
 				PlatformManager.instance.Vibration();
 			}

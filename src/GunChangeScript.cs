@@ -118,7 +118,7 @@ public class GunChangeScript : MonoBehaviour {
 					RaycastHit __hit;
 					Ray __ray = m_cCamera.ScreenPointToRay( __pos.position );
 					if( Physics.Raycast( __ray, out __hit ) ) {
-						SoundManager.instance.Play( 0, false );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON, false );
 						string __name = __hit.collider.gameObject.name;
 						if( __name.Contains( "Gun" ) ) {
 							MiniGunSlotScript __script = __hit.collider.gameObject.GetComponent<MiniGunSlotScript>();

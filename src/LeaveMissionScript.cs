@@ -53,15 +53,15 @@ public class LeaveMissionScript : MonoBehaviour {
 				string __name = __hit.collider.gameObject.name;
 				if( __pos.phase == TouchPhase.Ended ) {
 					if( "BtnNo" == __name ) {
-						SoundManager.instance.Play( 0, false );
-						// Sound 16 is stopped on either answer.
-						SoundManager.instance.Stop( 16 );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON, false );
+						// The CLOCKLOOP sound is stopped on either answer.
+						SoundManager.instance.Stop( (int)SOUNDINDEX.CLOCKLOOP );
 						PopUpManager.instance.DeletePopUP( gameObject );
 						Destroy( gameObject );
 					}
 					if( "BtnYes" == __name ) {
-						SoundManager.instance.Play( 0, false );
-						SoundManager.instance.Stop( 16 );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON, false );
+						SoundManager.instance.Stop( (int)SOUNDINDEX.CLOCKLOOP );
 						// The life timer starts only when leaving from a full count of 5, so a
 						// timer already running is not reset.
 						if( GameManager.instance.Life == 5 ) {

@@ -14,7 +14,7 @@ public class LevelUpScript : MonoBehaviour
 		m_cCamera = transform.FindChild("Camera").GetComponent<Camera>();
 		int iLevel = GameManager.instance.Level;
 
-		SoundManager.instance.Play(20);
+		SoundManager.instance.Play((int)SOUNDINDEX.LEVELUP);
 
 		GameObject oGunControl = transform.FindChild("GunBoard").transform.FindChild("Control").gameObject;
 
@@ -234,14 +234,14 @@ public class LevelUpScript : MonoBehaviour
 					string strName = hit.collider.gameObject.name;
 					if("OK" == strName )
 					{						
-						SoundManager.instance.Play(0); // 버튼클릭
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON); // 버튼클릭
 						Exit();
 					}
 					// Go leaves for the Upgrade scene without calling Exit, so the popup is not
 					// removed from PopUpManager here.
 					if("Go" == strName )
 					{						
-						SoundManager.instance.Play(0); // 버튼클릭
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON); // 버튼클릭
 						GameManager.instance.NextScene("Upgrade");
 					}
 				}

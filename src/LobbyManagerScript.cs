@@ -433,13 +433,13 @@ public class LobbyManagerScript : MonoBehaviour {
 					string	strName	= hit.collider.gameObject.name;
 
 					if( "BtnShop" == strName) {
-						SoundManager.instance.Play(0);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 						ShopManagerScript.m_eCategory	= SHOPCATEGORY.MONEY;
 						GameManager.instance.NextScene("Shop");
 						return;
 					}
 					if( "BtnLife" == strName) {
-						SoundManager.instance.Play(0);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 						// The refill popup opens only below 5 lives.
 						if(5 > GameManager.instance.Life) {
 							PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.REFILL);
@@ -447,55 +447,55 @@ public class LobbyManagerScript : MonoBehaviour {
 						return;
 					}
 					if( "Set" == strName) {
-						SoundManager.instance.Play(0);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 						StartSet();
 						return;
 					}
 					if("Info" == strName) {
-						SoundManager.instance.Play(0);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 						GameManager.instance.NextScene("Profile");
 						return;
 					} 
 					if("Option" == strName) {
-						SoundManager.instance.Play(0);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 						PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.OPTION);
 					  	return;
 					}
 					if("BtnCash" == strName) {
-						SoundManager.instance.Play(0);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 						ShopManagerScript.m_eCategory	= SHOPCATEGORY.MONEY;
 						GameManager.instance.NextScene("Shop");
 						return;
 					}
 					if("BtnMoney" == strName) {
-						SoundManager.instance.Play(0);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 						ShopManagerScript.m_eCategory	= SHOPCATEGORY.MONEY;
 						GameManager.instance.NextScene("Shop");
 						return;
 					}
 					if ( "Weapon" == strName) {
-						SoundManager.instance.Play(0);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 						GameManager.instance.NextScene("Upgrade");
 						return;
 					}
 					if ( "Rank" == strName) {
-						SoundManager.instance.Play(0);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 						PlatformManager.instance.ShowRank();
 						return;
 					}
 					if ( "Achievement" == strName) {
-						SoundManager.instance.Play(0);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 						GameManager.instance.NextScene("Profile");
 						return;
 					}
 					if("Quest" == strName) {
-						SoundManager.instance.Play(0);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 						PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.QUEST);
 						return;
 					}
 
 					if(strName.Contains("Mission")) {
-						SoundManager.instance.Play(0);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 						// With no lives left a mission tap opens refill instead of the mission
 						// popup.
 						if(0 >= GameManager.instance.Life) {

@@ -162,7 +162,7 @@ public class MissionPopUpScript : MonoBehaviour
 					string strName = hit.collider.gameObject.name;
 					if("Accept" == strName )
 					{						
-						SoundManager.instance.Play(0); // 버튼클릭
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON); // 버튼클릭
 						// With no lives left, weapon selection is blocked and a notice is shown.
 						if( 0 < GameManager.instance.Life )
 						{
@@ -176,7 +176,7 @@ public class MissionPopUpScript : MonoBehaviour
 
 					if("Close" == strName )
 					{
-						SoundManager.instance.Play(0); // 버튼클릭
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON); // 버튼클릭
 
 						Exit();
 					}

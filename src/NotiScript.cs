@@ -156,7 +156,7 @@ public class NotiScript : MonoBehaviour
 					{						
 						// The label and cursor were moved out of this object, so they are
 						// destroyed separately; after that the control is told to act.
-						SoundManager.instance.Play(0); // 버튼클릭
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON); // 버튼클릭
 						PopUpManager.instance.DeletePopUP(gameObject);
 						GameObject.Destroy(gameObject);
 						GameObject.Destroy(m_oBack);
@@ -185,7 +185,7 @@ public class NotiScript : MonoBehaviour
 					string strName = hit.collider.gameObject.name;
 					if("Change" == strName )
 					{						
-						SoundManager.instance.Play(0); // 버튼클릭
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON); // 버튼클릭
 						PopUpManager.instance.DeletePopUP(gameObject);
 						GameObject.Destroy(gameObject);
 						GameObject.Destroy(m_oBack);
@@ -214,7 +214,7 @@ public class NotiScript : MonoBehaviour
 					string strName = hit.collider.gameObject.name;
 					if("Set" == strName )
 					{						
-						SoundManager.instance.Play(0); // 버튼클릭
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON); // 버튼클릭
 						PopUpManager.instance.DeletePopUP(gameObject);
 						GameObject.Destroy(gameObject);
 						GameObject.Destroy(m_oBack);
@@ -244,7 +244,7 @@ public class NotiScript : MonoBehaviour
 					string strName = hit.collider.gameObject.name;
 					if("Change1" == strName )
 					{						
-						SoundManager.instance.Play(0); // 버튼클릭
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON); // 버튼클릭
 						PopUpManager.instance.DeletePopUP(gameObject);
 						GameObject.Destroy(gameObject);
 						GameObject.Destroy(m_oBack);
@@ -278,7 +278,7 @@ public class NotiScript : MonoBehaviour
 					string strName = hit.collider.gameObject.name;
 					if("BtnRepair" == strName )
 					{						
-						SoundManager.instance.Play(0); // 버튼클릭
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON); // 버튼클릭
 						PopUpManager.instance.DeletePopUP(gameObject);
 						GameObject.Destroy(gameObject);
 						GameObject.Destroy(m_oBack);

@@ -197,25 +197,25 @@ public class ProfileManagerScript : MonoBehaviour
 					{
 						if ("BtnBack" == hit.collider.gameObject.name)
 						{
-							SoundManager.instance.Play(0);
+							SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 							GameManager.instance.NextScene("Lobby");
 							return;
 						}
 						else if("BtnWeapon" == hit.collider.gameObject.name)
 						{
-							SoundManager.instance.Play(0);
+							SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 							GameManager.instance.NextScene("Upgrade");
 							return;
 						}
 						else if("BtnShop" == hit.collider.gameObject.name)
 						{
-							SoundManager.instance.Play(0);
+							SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 							GameManager.instance.NextScene("Shop");
 							return;
 						}
 						else if("BtnLife" == hit.collider.gameObject.name)
 						{
-							SoundManager.instance.Play(0);
+							SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 
 							// The refill popup opens only while lives are below 5; at 5 or more
 							// the tap just plays the sound.
@@ -227,13 +227,13 @@ public class ProfileManagerScript : MonoBehaviour
 						}
 						else if ("Profile" == hit.collider.gameObject.name)
 						{
-							SoundManager.instance.Play(0);
+							SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 							ChangeControl(PROFILECATEGORY.PROFILE);
 							return;
 						}
 						else if ("Achievement" == hit.collider.gameObject.name)
 						{
-							SoundManager.instance.Play(0);
+							SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 							ChangeControl(PROFILECATEGORY.ACHIEVEMENT);
 							return;
 						}

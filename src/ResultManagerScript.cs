@@ -468,7 +468,7 @@ public class ResultManagerScript : MonoBehaviour
 			
 			PlatformManager.instance.LogLevelEvent();
 			
-			SoundManager.instance.Play(27);
+			SoundManager.instance.Play((int)SOUNDINDEX.BONUS);
 		}
 
 		ViewGage();
@@ -582,7 +582,7 @@ public class ResultManagerScript : MonoBehaviour
 				if (Physics.Raycast(ray, out hit))
 				{
 					// The click sound plays for any collider hit, button or not.
-					SoundManager.instance.Play(0);
+					SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 
 					string sName = hit.collider.gameObject.name;
 

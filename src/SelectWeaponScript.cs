@@ -219,7 +219,7 @@ public class SelectWeaponScript : MonoBehaviour
 				Ray ray = Camera.main.ScreenPointToRay(oFirstTouch.position);
 				if(Physics.Raycast(ray, out Hit))
 				{
-					SoundManager.instance.Play(0,false);
+					SoundManager.instance.Play(eSOUNDINDEX.BUTTON,false);
 					
 					string Name = Hit.collider.gameObject.name;
 					if("BtnBuy" == Name)
@@ -233,7 +233,7 @@ public class SelectWeaponScript : MonoBehaviour
 					// return here also skips the Contains checks further down.
 					if("BtnLife" == Hit.collider.gameObject.name)
 					{
-						SoundManager.instance.Play(0,false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON,false);
 						if(GameManager.instance.Life < 5)
 						{
 							PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.REFILL);
@@ -394,7 +394,7 @@ public class SelectWeaponScript : MonoBehaviour
 				Ray ray = Camera.main.ScreenPointToRay(oFirstTouch.position);
 				if(Physics.Raycast(ray, out Hit))
 				{
-					SoundManager.instance.Play(0,false);
+					SoundManager.instance.Play(eSOUNDINDEX.BUTTON,false);
 					
 					
 					string Name = Hit.collider.gameObject.name;

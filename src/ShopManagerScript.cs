@@ -240,13 +240,13 @@ public class ShopManagerScript : MonoBehaviour {
                     string strHitName = hit.collider.gameObject.name;
                     if ("BtnBack" == strHitName)
                     {
-                        SoundManager.instance.Play(0, false);
+                        SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
                         GameManager.instance.NextScene("Lobby");
                         return;
                     }
                     else if ("BtnMoney" == strHitName)
                     {
-                        SoundManager.instance.Play(0, false);
+                        SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 
                         // NextScene is called before the category is set; the static is what the
                         // reloaded shop reads in Start.
@@ -255,14 +255,14 @@ public class ShopManagerScript : MonoBehaviour {
                     }
                     else if ("BtnShop" == strHitName)
                     {
-                        SoundManager.instance.Play(0, false);
+                        SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 
                         GameManager.instance.NextScene("Shop");
                         m_eCategory = SHOPCATEGORY.MONEY;
                     }
                     else if ("BtnLife" == strHitName)
                     {
-                        SoundManager.instance.Play(0, false);
+                        SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
                         // The refill popup opens only below 5 lives.
                         if (GameManager.instance.Life < 5)
                         {
@@ -272,37 +272,37 @@ public class ShopManagerScript : MonoBehaviour {
                     }
                     else if ("BtnWeapon" == strHitName)
                     {
-                        SoundManager.instance.Play(0, false);
+                        SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
                         GameManager.instance.NextScene("Upgrade");
                         return;
                     }
                     else if ("Bank" == strHitName)
                     {
-                        SoundManager.instance.Play(0, false);
+                        SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
                         ChangeControl(SHOPCATEGORY.MONEY);
                         return;
                     }
                     else if ("Item" == strHitName)
                     {
-                        SoundManager.instance.Play(0, false);
+                        SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
                         ChangeControl(SHOPCATEGORY.ITEM);
                         return;
                     }
                     else if ("BtnFreeGp" == hit.collider.gameObject.name)
                     {
-                        SoundManager.instance.Play(0, false);
+                        SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
                         PlatformManager.instance.ShowOffer();
                         return;
                     }
                     else if ("Extra" == strHitName)
                     {
-                        SoundManager.instance.Play(0, false);
+                        SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
                         ChangeControl(SHOPCATEGORY.EXTRA);
                         return;
                     }
                     else if (strHitName.Contains("Item"))
                     {
-                        SoundManager.instance.Play(0, false);
+                        SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 
                         for (int i = 0; i < 8; i++)
                         {
@@ -317,7 +317,7 @@ public class ShopManagerScript : MonoBehaviour {
                     }
                     else if ("ReloadFree" == hit.collider.gameObject.name)
                     {
-                        SoundManager.instance.Play(0, false);
+                        SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
                         // Equip-type extras open a purchase popup only when not yet owned; counted
                         // extras below always open one.
                         if (GameManager.instance.ItemReloadFree == false)
@@ -329,7 +329,7 @@ public class ShopManagerScript : MonoBehaviour {
                     }
                     else if ("IronBullet" == hit.collider.gameObject.name)
                     {
-                        SoundManager.instance.Play(0, false);
+                        SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
                         if (GameManager.instance.ItemIronBullet == false)
                         {
                             GameObject goPopUp = PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.BUYITEM);
@@ -339,7 +339,7 @@ public class ShopManagerScript : MonoBehaviour {
                     }
                     else if ("InfinityBullet" == hit.collider.gameObject.name)
                     {
-                        SoundManager.instance.Play(0, false);
+                        SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
                         if (GameManager.instance.ItemInfinityBullet == false)
                         {
                             GameObject goPopUp = PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.BUYITEM);
@@ -349,7 +349,7 @@ public class ShopManagerScript : MonoBehaviour {
                     }
                     else if ("Power" == hit.collider.gameObject.name)
                     {
-                        SoundManager.instance.Play(0, false);
+                        SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 
                         GameObject goPopUp = PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.BUYITEM);
                         goPopUp.SendMessage("SetCategory", BuyScript.PURCHASECATEGORY.ITEM);
@@ -357,7 +357,7 @@ public class ShopManagerScript : MonoBehaviour {
                     }
                     else if ("Speed" == hit.collider.gameObject.name)
                     {
-                        SoundManager.instance.Play(0, false);
+                        SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 
                         GameObject goPopUp = PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.BUYITEM);
                         goPopUp.SendMessage("SetCategory", BuyScript.PURCHASECATEGORY.ITEM);
@@ -365,7 +365,7 @@ public class ShopManagerScript : MonoBehaviour {
                     }
                     else if ("Money" == hit.collider.gameObject.name)
                     {
-                        SoundManager.instance.Play(0, false);
+                        SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 
                         GameObject goPopUp = PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.BUYITEM);
                         goPopUp.SendMessage("SetCategory", BuyScript.PURCHASECATEGORY.ITEM);
@@ -373,7 +373,7 @@ public class ShopManagerScript : MonoBehaviour {
                     }
                     else if ("Exp" == hit.collider.gameObject.name)
                     {
-                        SoundManager.instance.Play(0, false);
+                        SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 
                         GameObject goPopUp = PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.BUYITEM);
                         goPopUp.SendMessage("SetCategory", BuyScript.PURCHASECATEGORY.ITEM);

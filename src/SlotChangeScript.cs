@@ -175,7 +175,7 @@ public class SlotChangeScript : MonoBehaviour {
 					
 					if("Close" == strBtnName) {
 						
-						SoundManager.instance.Play( 0 );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON );
 						PopUpManager.instance.SetBaseControl(m_oControl);
 						PopUpManager.instance.DeletePopUP(gameObject);
 
@@ -184,7 +184,7 @@ public class SlotChangeScript : MonoBehaviour {
 					}
 					
 					if(strBtnName.Contains("Change")) {
-						SoundManager.instance.Play( 0 );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON );
 						if(strBtnName.Contains("0")) {
 							
 							// m_bChange lets only one assignment happen per opening, whichever

@@ -30,7 +30,7 @@ public class TutorialBonusScript : MonoBehaviour {
 		oTable["onupdatetarget"] = gameObject;
 		iTween.ValueTo(gameObject, oTable);
 		
-		SoundManager.instance.Play( 20 );
+		SoundManager.instance.Play( (int)SOUNDINDEX.LEVELUP );
 	}
 	
 	/// <summary>
@@ -84,7 +84,7 @@ public class TutorialBonusScript : MonoBehaviour {
 					string strBtnName = hit.collider.gameObject.name;
 					
 					if("BtnOk" == strBtnName) {
-						SoundManager.instance.Play( 0 );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON );
 						// The pop-up is removed from the manager before being destroyed. Unlike
 						// the slot pop-up, no base control is restored.
 						PopUpManager.instance.DeletePopUP(gameObject);

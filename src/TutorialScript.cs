@@ -475,7 +475,7 @@ public class TutorialScript : MonoBehaviour
 					// 무기 가이드
 					if( "Weapon" == strHit )
 					{
-						SoundManager.instance.Play(0, false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 						GameManager.instance.NextScene("Upgrade");
 						// The new scene will carry this tutorial forward through the static state,
 						// so the next step is written here rather than passed to SetState.
@@ -501,7 +501,7 @@ public class TutorialScript : MonoBehaviour
 				{
 				if("BtnAmmo" == cHit.collider.name)
 				{
-						SoundManager.instance.Play(0, false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 					 // The button that opens the gun purchase is matched by the name "BtnAmmo",
 					 // the same name UpdatePurchaseBullet matches for ammo.
 					 SetState(TUTORIALSTATE.BUYGUN);
@@ -525,7 +525,7 @@ public class TutorialScript : MonoBehaviour
 				{
 					if("BtnBuy" == cHit.collider.name)
 					{
-						SoundManager.instance.Play(0, false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 						// The purchase is sent before the popup is removed, since the message
 						// would find no receiver on a destroyed object; ChangeGunInfo then
 						// refreshes the upgrade screen.
@@ -562,7 +562,7 @@ public class TutorialScript : MonoBehaviour
 					if("BtnUpgrade" == cHit.collider.name)
 					{
 						
-						SoundManager.instance.Play(0, false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 						SetState(TUTORIALSTATE.BUYGUNUPGRADE);
 	
 
@@ -586,7 +586,7 @@ public class TutorialScript : MonoBehaviour
 				{
 					if("BtnBuy" == cHit.collider.name)
 					{
-						SoundManager.instance.Play(0, false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 						m_oPopUp.SendMessage ("Purchase");
 						
 						PopUpManager.instance.DeletePopUP(m_oPopUp);
@@ -616,7 +616,7 @@ public class TutorialScript : MonoBehaviour
 				{
 					if("BtnAmmo" == cHit.collider.name)
 					{
-						SoundManager.instance.Play(0, false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 						m_oControl.SendMessage ("PurchaseAmmo");
 						SetState(TUTORIALSTATE.EQUIPGUN);
 					
@@ -640,7 +640,7 @@ public class TutorialScript : MonoBehaviour
 				{
 					if("BtnEquip" == cHit.collider.name)
 					{
-						SoundManager.instance.Play(0, false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 						SetState(TUTORIALSTATE.CHANGESLOT);
 					}
 				}
@@ -662,7 +662,7 @@ public class TutorialScript : MonoBehaviour
 				{
 					if("Change0" == cHit.collider.name)
 					{
-						SoundManager.instance.Play(0, false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 						m_oPopUp.SendMessage ("ChangeSlot0");
 						SetState(TUTORIALSTATE.QUITSLOT);
 				
@@ -687,7 +687,7 @@ public class TutorialScript : MonoBehaviour
 				{
 					if("Close" == cHit.collider.name)
 					{
-						SoundManager.instance.Play(0, false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 						PopUpManager.instance.DeletePopUP(m_oPopUp);
 						Destroy(m_oPopUp);
 						SetState(TUTORIALSTATE.QUITUPGRADE);			
@@ -712,7 +712,7 @@ public class TutorialScript : MonoBehaviour
 				{
 					if("BtnBack" == cHit.collider.name)
 					{
-						SoundManager.instance.Play(0, false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 						GameManager.instance.NextScene("Lobby");
 						m_eState = TUTORIALSTATE.GO_MISSION;
 					}
@@ -746,7 +746,7 @@ public class TutorialScript : MonoBehaviour
 						if(0 == cMission.GetStage())
 						{ 
 
-						SoundManager.instance.Play(0, false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 						GameManager.instance.Map = cMission.GetMap();
 						GameManager.instance.Stage = cMission.GetStage();
 
@@ -776,7 +776,7 @@ public class TutorialScript : MonoBehaviour
 
 					if( strHit.Contains("Accept") )
 					{
-						SoundManager.instance.Play(0, false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 						GameManager.instance.NextScene("SelectWeapon");
 						m_eState = TUTORIALSTATE.GO_INGAME;
 	
@@ -804,7 +804,7 @@ public class TutorialScript : MonoBehaviour
 
 					if( strHit.Contains("BtnPlay") )
 					{
-						SoundManager.instance.Play(0, false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 						GameManager.instance.NextScene("Game");
 						m_eState = TUTORIALSTATE.INGAME_MOVE;
 
@@ -915,7 +915,7 @@ public class TutorialScript : MonoBehaviour
 
 					if( strHit.Contains("Pause") )
 					{
-						SoundManager.instance.Play(0, false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 						SetState(TUTORIALSTATE.MOVE_SENSITIVITY);
 
 
@@ -982,7 +982,7 @@ public class TutorialScript : MonoBehaviour
 
 					if( strHit.Contains("BtnResume") )
 					{
-						SoundManager.instance.Play(0, false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 						PopUpManager.instance.DeletePopUP(m_oPopUp);
 						Destroy (m_oPopUp);
 						SetState(TUTORIALSTATE.INGAME_BULLET);
@@ -1013,7 +1013,7 @@ public class TutorialScript : MonoBehaviour
 						// Ammo purchase is sent before the sound and step change; the hit test is
 						// any collider whose name contains "Bullet".
 						m_oControl.SendMessage("PurchaseBullet");
-						SoundManager.instance.Play(0, false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 						SetState(TUTORIALSTATE.INGAME_OVERHEAT);
 
 					}
@@ -1050,7 +1050,7 @@ public class TutorialScript : MonoBehaviour
 
 					if( strHit.Contains("Bomb") )
 					{
-						SoundManager.instance.Play(0, false);
+						SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
 						m_oControl.SendMessage("Bomb", true);
 						m_oControl.SendMessage ("ViewBattle", false);
 						// The completion flag is set and logged before this object is destroyed,

@@ -506,36 +506,36 @@ public class UpgradeManagerScript : MonoBehaviour
 				{
 					if( "BtnBack" == strName )
 					{
-						SoundManager.instance.Play( 0 , false );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON , false );
 						GameManager.instance.NextScene( "Lobby" );
 					}
 					else if( "BtnLife" == strName )
 					{
-						SoundManager.instance.Play( 0 , false );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON , false );
 						// The refill pop-up opens only while Life is below 5.
 						if( 5 > GameManager.instance.Life )
 							PopUpManager.instance.CreatePopUp( POPUP_CATEGORY.REFILL );
 					}
 					else if( "BtnShop" == strName  )
 					{
-						SoundManager.instance.Play( 0 , false );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON , false );
 						ShopManagerScript.m_eCategory = SHOPCATEGORY.MONEY;
 						GameManager.instance.NextScene( "Shop" );
 					}
 					else if( "BtnWeapon" == strName )
 					{
-						SoundManager.instance.Play( 0 , false );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON , false );
 						GameManager.instance.NextScene( "Upgrade" );
 					}
 					else if( "BtnMoney" == strName )
 					{
-						SoundManager.instance.Play( 0 , false );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON , false );
 						ShopManagerScript.m_eCategory = SHOPCATEGORY.MONEY;
 						GameManager.instance.NextScene( "Shop" );
 					}
 					else if( "BtnUpgrade" == strName )
 					{
-						SoundManager.instance.Play( 0 , false );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON , false );
 						if( true == m_gData.Purchase )
 						{
 							Upgrade();	
@@ -543,7 +543,7 @@ public class UpgradeManagerScript : MonoBehaviour
 					}
 					else if( "BtnEquip" == strName )
 					{
-						SoundManager.instance.Play( 0 , false );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON , false );
 						// Unloading happens here directly. Equipping goes through the slot pop-up,
 						// which gets this object as its control.
 						if( GameManager.instance.IsEquip( m_gData.iId ) )
@@ -560,7 +560,7 @@ public class UpgradeManagerScript : MonoBehaviour
 					}
 					else if( "BtnOverHeat" == strName )
 					{
-						SoundManager.instance.Play( 0 , false );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON , false );
 						// The repair pop-up opens only when CanRefair allows it.
 						if( m_gData.CanRefair )
 						{
@@ -571,7 +571,7 @@ public class UpgradeManagerScript : MonoBehaviour
 					}
 					else if( "BtnAmmo" == strName )
 					{
-						SoundManager.instance.Play( 0 , false );
+						SoundManager.instance.Play( eSOUNDINDEX.BUTTON , false );
 						
 						if( true == m_gData.Purchase )
 						{
@@ -613,7 +613,7 @@ public class UpgradeManagerScript : MonoBehaviour
 								{
 									if( hit.collider.name.Contains( i.ToString() ) )
 									{
-										SoundManager.instance.Play( 0 , false );
+										SoundManager.instance.Play( eSOUNDINDEX.BUTTON , false );
 										ChangeGun( i );
 										return;
 									}

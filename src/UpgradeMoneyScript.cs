@@ -191,7 +191,7 @@ public class UpgradeMoneyScript : MonoBehaviour
 				Ray ray = Camera.main.ScreenPointToRay(touch.position);
 
 				// The click sound plays on every ended touch, even when the ray hits nothing.
-				SoundManager.instance.Play(0 ,false) ;
+				SoundManager.instance.Play(eSOUNDINDEX.BUTTON ,false) ;
 
 				if( Physics.Raycast( ray , out hit ) )
 				{

@@ -66,7 +66,7 @@ public class ZombieFlyScript : ZombieRagdollScript
 			m_cColor = Color.red;
 			m_bSpeedUp = true;
 
-			SoundManager.instance.Play( 29 );
+			SoundManager.instance.Play( (int)SOUNDINDEX.FEVER );
 
 			if (m_zInfo != null)
 			{
@@ -101,7 +101,7 @@ public class ZombieFlyScript : ZombieRagdollScript
 			}
 			m_cColor = Color.green;
 			m_bEnergyDoulbe = true;
-			SoundManager.instance.Play( 29 );
+			SoundManager.instance.Play( (int)SOUNDINDEX.FEVER );
 
 			if (m_zInfo != null)
 			{
@@ -352,7 +352,7 @@ public class ZombieFlyScript : ZombieRagdollScript
 			m_oAnimation.animation.Play ("attack");
 			m_oAnimation.animation.CrossFade("fly", 0.5f);
 			m_fWaitTimeAttack = 0.0f;
-			SoundManager.instance.Play(25);
+			SoundManager.instance.Play((int)SOUNDINDEX.DRAGONATTACK);
 			StartCoroutine (AttackUser());
 		}
 	}

@@ -182,7 +182,7 @@ public class ZombieIronDragonScript : ZombieRagdollScript
 		if (DAMAGE.HEAD == eDamage)
 		{
 			m_zInfo.Energy -= fDamage*1.5f;
-			SoundManager.instance.Play(4);
+			SoundManager.instance.Play((int)SOUNDINDEX.HEADSHOT);
 		}
 		else
 		{
@@ -234,7 +234,7 @@ public class ZombieIronDragonScript : ZombieRagdollScript
 			m_oAnimation.animation.Play ("attack");
 			m_oAnimation.animation.CrossFade("fly", 0.5f);
 			m_fWaitTimeAttack = 0.0f;
-			SoundManager.instance.Play(25);
+			SoundManager.instance.Play((int)SOUNDINDEX.DRAGONATTACK);
 			StartCoroutine (AttackUser());
 		}
 	}

@@ -45,7 +45,7 @@ public class ZombieJumpScript : ZombieRagdollScript
 		{
 			m_sRender.material = m_sEnergyUp;
 			m_bEnergyDoulbe = true;
-			SoundManager.instance.Play( 29 );
+			SoundManager.instance.Play( (int)SOUNDINDEX.FEVER );
 
 			if (m_zInfo != null)
 			{

@@ -74,7 +74,7 @@ public class ZombieRagdollScript : MonoBehaviour
 			m_sRender.material.color = Color.red;
 			m_bSpeedUp = true;
 			m_cColor = Color.red;
-			SoundManager.instance.Play(29, false);
+			SoundManager.instance.Play((int)SOUNDINDEX.FEVER, false);
 			if(m_zInfo != null)
 			{
 				// Doubles the speed once, guarded by the flag; the change is made on the
@@ -106,7 +106,7 @@ public class ZombieRagdollScript : MonoBehaviour
 			m_sRender.material.color = Color.green;
 			m_cColor = Color.green;
 			m_bEnergyDoulbe = true;
-			SoundManager.instance.Play(29, false);
+			SoundManager.instance.Play((int)SOUNDINDEX.FEVER, false);
 			if(m_zInfo != null)
 			{		
 				// The base doubles before the refill, so the bar ratio stays 1.0 and later hits
@@ -123,7 +123,7 @@ public class ZombieRagdollScript : MonoBehaviour
 		if(m_bPosWarp == false)
 		{
 			m_bPosWarp = true;
-			SoundManager.instance.Play(29, false);
+			SoundManager.instance.Play((int)SOUNDINDEX.FEVER, false);
 			transform.position += vWarp;
 			// Needs at least one waypoint left; only the final target is kept, so after the warp
 			// the enemy heads straight for its attack point.
