@@ -100,7 +100,7 @@ public class GunChangeScript : MonoBehaviour {
 			Ray __ray = m_cCamera.ScreenPointToRay( __pos.position );
 			if( Physics.Raycast( __ray, out __hit ) ) {
 				if( __hit.collider.CompareTag( "BTN" ) ) {
-					__hit.collider.transform.localScale = new Vector3( 0.9f, 0.9f, 1f );
+					__hit.collider.transform.localScale = new Vector3( GameData.BTN_PRESSSIZE, GameData.BTN_PRESSSIZE, 1f );
 				}
 			}
 		}

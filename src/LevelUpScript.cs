@@ -208,7 +208,7 @@ public class LevelUpScript : MonoBehaviour
 				{	
 					if( hit.collider.CompareTag("BTN") )
 					{
-						hit.collider.transform.localScale = new Vector3(0.9f,0.9f,1);
+						hit.collider.transform.localScale = new Vector3(GameData.BTN_PRESSSIZE,GameData.BTN_PRESSSIZE,1);
 					}
 				}
 		}

@@ -566,7 +566,7 @@ public class LobbyManagerScript : MonoBehaviour {
 			if(Physics.Raycast(ray,out hit)) {
 				if(hit.collider.CompareTag("BTN")) {
 					//	터치했을 때 버튼의 크기 조정 해주기 (눌리는 것 처럼 보이기)
-					hit.collider.transform.localScale = new Vector3(0.9f,0.9f,1);
+					hit.collider.transform.localScale = new Vector3(GameData.BTN_PRESSSIZE,GameData.BTN_PRESSSIZE,1);
 				}
 			}
 		}

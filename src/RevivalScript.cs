@@ -68,7 +68,7 @@ public class RevivalScript : MonoBehaviour
             {
                 if (hit.collider.CompareTag("BTN"))
                 {
-                    hit.collider.transform.localScale = new Vector3(0.9f,0.9f,1f);
+                    hit.collider.transform.localScale = new Vector3(GameData.BTN_PRESSSIZE,GameData.BTN_PRESSSIZE,1f);
                 }
             }
         }

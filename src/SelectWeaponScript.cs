@@ -465,7 +465,7 @@ public class SelectWeaponScript : MonoBehaviour
 			{
 				if(Hit.collider.CompareTag("BTN"))
 				{
-					Hit.collider.transform.localScale = new Vector3(0.9f,0.9f,1.0f);
+					Hit.collider.transform.localScale = new Vector3(GameData.BTN_PRESSSIZE,GameData.BTN_PRESSSIZE,1.0f);
 				}
 			}
 		}

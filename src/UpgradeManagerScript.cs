@@ -676,7 +676,7 @@ public class UpgradeManagerScript : MonoBehaviour
 			{
 				if( hit.collider.CompareTag("BTN") )
 				{
-					hit.collider.transform.localScale = new Vector3( 0.9f , 0.9f , 1.0f );
+					hit.collider.transform.localScale = new Vector3( GameData.BTN_PRESSSIZE , GameData.BTN_PRESSSIZE , 1.0f );
 				}
 			}
 		}
