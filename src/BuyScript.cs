@@ -77,11 +77,11 @@ public class BuyScript : MonoBehaviour {
         m_sBack.SetColor(backColor);
         
         Hashtable ht = new Hashtable();
-        ht["time"] = 0.6f;
+        ht["time"] = GameData.POPUPVIEWTIME;
         ht["easetype"] = iTween.EaseType.easeInOutSine;
-        ht["from"] = 0f;
+        ht["from"] = GameData.POPUPSTARTALPHA;
         // The fade ends at 225 of 255, so the backdrop stays about 88% opaque (225 / 255).
-        ht["to"] =225f;
+        ht["to"] =GameData.POPUPENDALPHA;
         ht["onupdate"] = "OnUpdateScreen";
         ht["onupdatetarget"] = gameObject;
         

@@ -29,10 +29,10 @@ public class DailyPopUpScript : MonoBehaviour {
         }
 
         Hashtable ht = new Hashtable();
-        ht["time"] = 0.6f;
+        ht["time"] = GameData.POPUPVIEWTIME;
         ht["easetype"] = iTween.EaseType.easeInOutSine;
-        ht["from"] = 0f;
-        ht["to"] =225f;
+        ht["from"] = GameData.POPUPSTARTALPHA;
+        ht["to"] =GameData.POPUPENDALPHA;
         ht["onupdate"] = "OnUpdateScreen";
         ht["onupdatetarget"] = gameObject;
         

@@ -21,12 +21,12 @@ public class DailyQuestScript : MonoBehaviour {
 		m_sBack.SetColor( __color );
 
 		Hashtable __hash = new Hashtable();
-		__hash["time"] = 0.6f;
+		__hash["time"] = GameData.POPUPVIEWTIME;
 		__hash["easetype"] = iTween.EaseType.easeOutCubic;
-		__hash["from"] = 0f;
+		__hash["from"] = GameData.POPUPSTARTALPHA;
 		// The tween drives the backdrop alpha from 0 to 225, which OnUpdateScreen turns into
 		// 225/255, so the backdrop ends slightly see-through.
-		__hash["to"] = 225f;
+		__hash["to"] = GameData.POPUPENDALPHA;
 		__hash["onupdate"] = "OnUpdateScreen";
 		__hash["onupdatetarget"] = gameObject;
 		iTween.ValueTo( gameObject, __hash );

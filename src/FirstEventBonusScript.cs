@@ -17,10 +17,10 @@ public class FirstEventBonusScript : MonoBehaviour {
 		m_sBack.SetColor( __color );
 		
 		Hashtable __hash = new Hashtable();
-		__hash["time"] = 0.6f;
+		__hash["time"] = GameData.POPUPVIEWTIME;
 		__hash["easetype"] = iTween.EaseType.easeOutCubic;
-		__hash["from"] = 0f;
-		__hash["to"] = 225f;
+		__hash["from"] = GameData.POPUPSTARTALPHA;
+		__hash["to"] = GameData.POPUPENDALPHA;
 		__hash["onupdate"] = "OnUpdateScreen";
 		__hash["onupdatetarget"] = gameObject;
 		iTween.ValueTo( gameObject, __hash );

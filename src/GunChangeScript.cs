@@ -26,8 +26,8 @@ public class GunChangeScript : MonoBehaviour {
 		Hashtable __hash = new Hashtable();
 		__hash["time"] = 0.3f;
 		__hash["easetype"] = iTween.EaseType.easeOutCubic;
-		__hash["from"] = 0f;
-		__hash["to"] = 225f;
+		__hash["from"] = GameData.POPUPSTARTALPHA;
+		__hash["to"] = GameData.POPUPENDALPHA;
 		__hash["onupdate"] = "OnUpdateScreen";
 		__hash["onupdatetarget"] = gameObject;
 		iTween.ValueTo( gameObject, __hash );

@@ -41,12 +41,12 @@ public class LevelUpScript : MonoBehaviour
 		m_sBack.SetColor(color);
 
 		Hashtable hash = new Hashtable();
-		hash["time"] = 0.6f;
+		hash["time"] = GameData.POPUPVIEWTIME;
 		hash["easetype"] = iTween.EaseType.easeInOutSine;
-		hash["from"] = 0f;
+		hash["from"] = GameData.POPUPSTARTALPHA;
 		// The fade stops at 225 rather than 255, so the backdrop ends at about 88% opacity
 		// (225/255).
-		hash["to"] = 225f;
+		hash["to"] = GameData.POPUPENDALPHA;
 		hash["onupdate"] = "OnUpdateScreen";
 		hash["onupdatetarget"] = gameObject;
 		iTween.ValueTo(gameObject, hash);

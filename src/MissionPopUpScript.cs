@@ -48,11 +48,11 @@ public class MissionPopUpScript : MonoBehaviour
 		m_sBack.SetColor(color);
 		
 		Hashtable hash = new Hashtable();
-		hash["time"] = 0.6f;
+		hash["time"] = GameData.POPUPVIEWTIME;
 		hash["easetype"] = iTween.EaseType.easeInOutSine;
-		hash["from"] = 0f;
+		hash["from"] = GameData.POPUPSTARTALPHA;
 		// Fades the backdrop from clear to 225 of 255, the same fade as the other popups.
-		hash["to"] = 225f;
+		hash["to"] = GameData.POPUPENDALPHA;
 		hash["onupdate"] = "OnUpdateScreen";
 		hash["onupdatetarget"] = gameObject;
 		iTween.ValueTo(gameObject, hash);

@@ -29,12 +29,12 @@ public class OptionScript : MonoBehaviour
         Color.a = 0;       
         m_sBack.SetColor(Color);        
         Hashtable Table = new Hashtable();        
-        Table["time"] = 0.6f;
+        Table["time"] = GameData.POPUPVIEWTIME;
         Table["easetype"] = iTween.EaseType.easeInQuart;
-        Table["from"] = 0f;
+        Table["from"] = GameData.POPUPSTARTALPHA;
         // The tween runs from 0 to 225 over 0.6 s; with the divide by 255 in OnUpdateScreen the
         // backdrop ends near 88% opaque, not solid black.
-        Table["to"] = 225f;        
+        Table["to"] = GameData.POPUPENDALPHA;        
         Table["onupdate"] ="OnUpdateScreen";
         Table["onupdatetarget"] = gameObject;
         iTween.ValueTo(gameObject,Table);

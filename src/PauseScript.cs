@@ -45,10 +45,10 @@ public class PauseScript : MonoBehaviour
       Color.a = 0;       
       m_sBack.SetColor(Color);        
       Hashtable Table = new Hashtable();        
-      Table["time"] = 0.3f;
+      Table["time"] = GameData.POPUPINGAMEVIEWTIME;
       Table["easetype"] = iTween.EaseType.easeInQuart;
-      Table["from"] = 0f;
-      Table["to"] = 225f;        
+      Table["from"] = GameData.POPUPSTARTALPHA;
+      Table["to"] = GameData.POPUPENDALPHA;        
       Table["onupdate"] ="OnUpdateScreen";
       Table["onupdatetarget"] = gameObject;
       iTween.ValueTo(gameObject,Table);     

@@ -104,7 +104,7 @@ public class ResultManagerScript : MonoBehaviour
 
 		Color Cr = Color.black;
 		// 225 on the 0–255 scale, as the fading popups end: about 88% opacity.
-		Cr.a = 225.0f / 255.0f;
+		Cr.a = GameData.POPUPENDALPHA / 255.0f;
 		m_sBack.SetColor(Cr);
 
 		Hashtable hash = new Hashtable();

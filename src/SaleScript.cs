@@ -26,10 +26,10 @@ public class SaleScript : MonoBehaviour
         Color.a = 0;       
         m_sBack.SetColor(Color);        
         Hashtable Table = new Hashtable();        
-        Table["time"] = 0.6f;
+        Table["time"] = GameData.POPUPVIEWTIME;
         Table["easetype"] = iTween.EaseType.easeInQuart;
-        Table["from"] = 0f;
-        Table["to"] = 225f;        
+        Table["from"] = GameData.POPUPSTARTALPHA;
+        Table["to"] = GameData.POPUPENDALPHA;        
         Table["onupdate"] ="OnUpdateScreen";
         Table["onupdatetarget"] = gameObject;
         iTween.ValueTo(gameObject,Table);

@@ -20,12 +20,12 @@ public class TutorialBonusScript : MonoBehaviour {
 		m_sBack.SetColor(color);
 		
 		Hashtable oTable = new Hashtable();
-		oTable["time"] = 0.6f;
+		oTable["time"] = GameData.POPUPVIEWTIME;
 		oTable["easetype"] = iTween.EaseType.easeInOutSine;
-		oTable["from"] = 0f;
+		oTable["from"] = GameData.POPUPSTARTALPHA;
 		// The tween ends at 225 on a 0 to 255 scale. That gives about 88% opacity, so the game
 		// stays faintly visible.
-		oTable["to"] = 225f;
+		oTable["to"] = GameData.POPUPENDALPHA;
 		oTable["onupdate"] = "OnUpdateScreen";
 		oTable["onupdatetarget"] = gameObject;
 		iTween.ValueTo(gameObject, oTable);
