@@ -33,7 +33,7 @@ public class DailyQuestScript : MonoBehaviour {
 
 		DailyTaskData __task = GameManager.instance.GetTask();
 
-		for( int i = 0; i < 3; i++ ) {
+		for( int i = 0; i < GameData.MAX_DAILYTASK; i++ ) {
 			TaskData __data = __task.arrTask[i];
 
 			GameObject __slot = (GameObject)Instantiate( SLOT );
@@ -147,7 +147,7 @@ public class DailyQuestScript : MonoBehaviour {
 					if( __name.Contains( "BtnTask" ) ) {
 						SoundManager.instance.Play( eSOUNDINDEX.BUTTON, false );
 						DailyTaskData __task = GameManager.instance.GetTask();
-						for( int i = 0; i < 3; i++ ) {
+						for( int i = 0; i < GameData.MAX_DAILYTASK; i++ ) {
 							// The button was named with its slot index.
 							if( __name.Contains( i.ToString() ) ) {
 								TaskData __data = __task.arrTask[i];

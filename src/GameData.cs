@@ -1016,12 +1016,12 @@ public class TaskData
 }
 public class DailyTaskData
 {
-    public TaskData[] arrTask = new TaskData[3];
+    public TaskData[] arrTask = new TaskData[GameData.MAX_DAILYTASK];
 
     public bool CanSuccess()
     {
         // Assumes all three slots are filled; a null entry throws.
-        for( int i = 0; i < 3; ++i )
+        for( int i = 0; i < GameData.MAX_DAILYTASK; ++i )
         {
             if (true == arrTask[i].Success)
                 continue;

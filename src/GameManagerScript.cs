@@ -289,7 +289,7 @@ public class GameManagerScript : MonoBehaviour {
 
 		m_tMissionTitle = m_oUi.transform.FindChild ("txtMission").GetComponent<TextMesh> ();
 		m_bFire = false;
-		m_fEnergy = 100;
+		m_fEnergy = GameData.ENERGY;
 		int iEnergy = (int)m_fEnergy;
 		m_tLife.text = iEnergy.ToString ();
 
@@ -387,7 +387,7 @@ public class GameManagerScript : MonoBehaviour {
 			m_fTimeSurvival += Time.deltaTime;
 
 			if(!m_bHurryUp) {
-				if(m_dBattleData.fContent - 10.0f <= m_fTimeSurvival) {
+				if(m_dBattleData.fContent - GameData.GAME_HURRYUPTIME <= m_fTimeSurvival) {
 					SetHurryUp();
 					m_bHurryUp = true;
 					SoundManager.instance.Play((int)SOUNDINDEX.CLOCKLOOP,true);
@@ -405,7 +405,7 @@ public class GameManagerScript : MonoBehaviour {
 			}
 		} else if ((int)m_dBattleData.Mode == (int)GAMEMODE.KILLZOMBIE) {
 			if(!m_bHurryUp) {
-				if((int)m_dBattleData.fContent - 10 <= m_iTotalKill) {
+				if((int)m_dBattleData.fContent - GameData.GAME_HURRYUPCOUNT <= m_iTotalKill) {
 					SetHurryUp();
 					m_bHurryUp = true;
 				}
@@ -1498,7 +1498,7 @@ public class GameManagerScript : MonoBehaviour {
 		DAMAGEREACTION eReaction = DAMAGEREACTION.NONE;
 		float fDamage = m_fGunDamage;
 		if (m_bItemPowerUp) {
-			fDamage *= 1.5f;	
+			fDamage *= GameData.ITEMDAMAGEUP;	
 		}
 		if (GameData.FEVER) {
 			fDamage *= 1.5f;
@@ -1539,13 +1539,13 @@ public class GameManagerScript : MonoBehaviour {
 				GameObject oCri = (GameObject)Instantiate(CRITICAL);
 				oCri.GetComponent<TextMesh>().text = "HEADSHOT +10Z";
 				oCri.renderer.material.color = Color.cyan;
-				m_iGetCoin += 10;
+				m_iGetCoin += GameData.HEADSHOTBONUS;
 				
 				float fDistance = Vector3.Distance(hit.point, Camera.main.transform.position);
 				// The popup is scaled by distance so it stays readable far away: rate = (distance
 				// + 1) * 0.04, with a minimum of 0.1. At 9 units the rate is 0.4, so the scale is
 				// 0.13 * 0.4 = 0.052.
-				float fRate = (fDistance - (-1.0f)) * 0.04f;
+				float fRate = (fDistance - GameData.VIEWDISTANCE) * GameData.INGAME_UIVIEWRATE;
 				if(fRate < 0.1f) {
 					fRate = 0.1f;
 				}
@@ -1614,7 +1614,7 @@ public class GameManagerScript : MonoBehaviour {
 			GameObject _InstantiatedCritical = (GameObject)Instantiate(CRITICAL);
 
 			float fDistance = Vector3.Distance(hit.point, Camera.main.transform.position);
-			float fRate = (fDistance - (-1.0f)) * 0.04f;
+			float fRate = (fDistance - GameData.VIEWDISTANCE) * GameData.INGAME_UIVIEWRATE;
 			if(fRate < 0.1f) {
 				fRate = 0.1f;
 			}
@@ -1930,7 +1930,7 @@ public class GameManagerScript : MonoBehaviour {
 	/// owned.
 	/// </summary>
 	void LifeUp() {
-		if (m_fEnergy == 100.0f)	
+		if (m_fEnergy == GameData.ENERGY)	
 			return;
 
 		if (0 >= GameManager.instance.ItemLife) {
@@ -1943,7 +1943,7 @@ public class GameManagerScript : MonoBehaviour {
 		GameManager.instance.ItemLife--;
 		ViewHealthUp ();
 		
-		m_fEnergy = 100;
+		m_fEnergy = GameData.ENERGY;
 		ViewGage ();
 	}
 
@@ -2079,7 +2079,7 @@ public class GameManagerScript : MonoBehaviour {
 		int iLife = (int)m_fEnergy;
 		m_tLife.text = iLife.ToString ();
 		
-		float fGage = m_fEnergy / 100.0f;
+		float fGage = m_fEnergy / GameData.ENERGY;
 		Vector3 scale = m_oGage.transform.localScale;
 		scale.x = fGage;
 		m_oGage.transform.localScale = scale;
@@ -2216,7 +2216,7 @@ public class GameManagerScript : MonoBehaviour {
 		// The enemies that MissionComplete froze move again.
 		Resume ();
 		Bomb (true);
-		m_fEnergy = 100.0f;
+		m_fEnergy = GameData.ENERGY;
 		ViewGage ();
 
 		m_cUi.camera.enabled = true;

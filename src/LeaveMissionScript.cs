@@ -64,8 +64,8 @@ public class LeaveMissionScript : MonoBehaviour {
 						SoundManager.instance.Stop( (int)SOUNDINDEX.CLOCKLOOP );
 						// The life timer starts only when leaving from a full count of 5, so a
 						// timer already running is not reset.
-						if( GameManager.instance.Life == 5 ) {
-							GameManager.instance.LifeTime = System.DateTime.Now.AddMinutes( 20 );
+						if( GameManager.instance.Life == GameData.MAXLIFE ) {
+							GameManager.instance.LifeTime = System.DateTime.Now.AddMinutes( GameData.LIFE_TIME );
 						}
 						GameManager.instance.Life--;
 

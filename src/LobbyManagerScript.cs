@@ -441,7 +441,7 @@ public class LobbyManagerScript : MonoBehaviour {
 					if( "BtnLife" == strName) {
 						SoundManager.instance.Play(eSOUNDINDEX.BUTTON);
 						// The refill popup opens only below 5 lives.
-						if(5 > GameManager.instance.Life) {
+						if(GameData.MAXLIFE > GameManager.instance.Life) {
 							PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.REFILL);
 						}
 						return;

@@ -33,7 +33,7 @@ public class PauseScript : MonoBehaviour
 
       // Maps stored sensitivity to knob position, e.g. 5.5 gives (5.5-1)/9 = 0.5, so 100 units of
       // the 200-unit track, x = 0.
-      float fValue = (GameManager.instance.Sensitivity - 1.0f) / SENSITIVITY_VALUE; 
+      float fValue = (GameManager.instance.Sensitivity - GameData.MIN_SENSITIVITY) / SENSITIVITY_VALUE; 
       float fMoveValue = 200.0f * fValue;
 
       vPosition.x = -MAX_VALUE + fMoveValue;
@@ -83,12 +83,12 @@ public class PauseScript : MonoBehaviour
 
         if (vPosition.x >= MAX_VALUE)
         {
-            vPosition.x = 100.0f;
+            vPosition.x = MAX_VALUE;
         }
         
         if (vPosition.x <= -MAX_VALUE)
         {
-            vPosition.x = -100.0f;
+            vPosition.x = -MAX_VALUE;
         }
         
         m_oBtn.transform.localPosition = vPosition;
@@ -98,7 +98,7 @@ public class PauseScript : MonoBehaviour
 
         float fValue = fZeroValue / (MAX_VALUE * 2.0f);
 
-        GameManager.instance.Sensitivity = 1.0f + (9.0f * fValue);
+        GameManager.instance.Sensitivity = GameData.MIN_SENSITIVITY + (SENSITIVITY_VALUE * fValue);
     }
     private void Update()
     {

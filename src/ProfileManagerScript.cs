@@ -219,7 +219,7 @@ public class ProfileManagerScript : MonoBehaviour
 
 							// The refill popup opens only while lives are below 5; at 5 or more
 							// the tap just plays the sound.
-							if (5 > GameManager.instance.Life)
+							if (GameData.MAXLIFE > GameManager.instance.Life)
 							{
 								PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.REFILL);
 							}

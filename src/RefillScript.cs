@@ -106,7 +106,7 @@ public class RefillScript : MonoBehaviour
                            GameManager.instance.Cash -= REFILLCASH;
                            // Life is set to 5, not added to, so a refill always leaves exactly
                            // five lives.
-                           GameManager.instance.Life = 5;
+                           GameManager.instance.Life = GameData.MAXLIFE;
 
                            PopUpManager.instance.DeletePopUP(gameObject);
                            Destroy(gameObject);

@@ -222,7 +222,7 @@ public class ResultManagerScript : MonoBehaviour
 
 		// At most two daily bonuses per day. The extra coin starts from the base coin, e.g. 100
 		// coin on daily count 3 gives 300 extra.
-		if(2 > GameManager.instance.DailyBonusTodayCount)
+		if(GameData.MAXDAILYBONUSCOUNT > GameManager.instance.DailyBonusTodayCount)
 		{
 			m_iRewardExtraCoin = m_iRewardCoin;
 			GameManager.instance.DailyBonusTodayCount++;

@@ -234,7 +234,7 @@ public class SelectWeaponScript : MonoBehaviour
 					if("BtnLife" == Hit.collider.gameObject.name)
 					{
 						SoundManager.instance.Play(eSOUNDINDEX.BUTTON,false);
-						if(GameManager.instance.Life < 5)
+						if(GameManager.instance.Life < GameData.MAXLIFE)
 						{
 							PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.REFILL);
 						}
@@ -490,7 +490,7 @@ public class SelectWeaponScript : MonoBehaviour
 		
 		// A two-entry SelectGun means the second gun slot is owned; with one entry only Slot0 is
 		// filled and Slot1 stays as drawn in the scene.
-		if(iSlots.Length == 2)
+		if(iSlots.Length == GameData.MAXSLOT)
 		{
 			int iGunSlot = iSlots[0];
 			if(0 < iGunSlot)

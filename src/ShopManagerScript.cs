@@ -264,7 +264,7 @@ public class ShopManagerScript : MonoBehaviour {
                     {
                         SoundManager.instance.Play(eSOUNDINDEX.BUTTON, false);
                         // The refill popup opens only below 5 lives.
-                        if (GameManager.instance.Life < 5)
+                        if (GameManager.instance.Life < GameData.MAXLIFE)
                         {
                             PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.REFILL);
                         }

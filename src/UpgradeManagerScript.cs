@@ -280,7 +280,7 @@ public class UpgradeManagerScript : MonoBehaviour
 		const float MAXDAMAGE = 387;
 		// Damage bar: 400 - Damage over 387, scaled to 14 and then inverted. Damage 13 gives 0
 		// marks, 206.5 gives 7 and 400 gives 14. A negative count draws nothing.
-		float fDamagePer = (float)( 400f - m_gData.Damage) / MAXDAMAGE;
+		float fDamagePer = ( GameData.MAX_DAMAGE - m_gData.Damage) / MAXDAMAGE;
 		int idamage = (int)((float)( MAXCOUNT - 1) * fDamagePer);
 		SetMark( oDamage , MAXCOUNT - 1 - idamage );
 		
@@ -288,14 +288,14 @@ public class UpgradeManagerScript : MonoBehaviour
 		const float MAXRATE = 0.17f;
 		// Rate bar: a lower Speed value shows more marks. Speed 0.08 gives 14 marks, 0.165 gives 7
 		// and 0.25 gives 0.
-		float fRatePer = (float)( 0.25f - m_gData.Speed ) / MAXRATE;
+		float fRatePer = ( GameData.MAX_RATE - m_gData.Speed ) / MAXRATE;
 		int iRate = (int)( ( MAXCOUNT  -1) * fRatePer);
 		SetMark( oRate , iRate );
 	
 		const float MAXRATELOAD = 1.2f;
 		// Reload bar: a shorter ReloadTime shows more marks. 0.8 gives 14, 1.4 gives 7 and 2.0
 		// gives 0.
-		float fReloadPer = (float)( 2.0f - m_gData.ReloadTime ) / MAXRATELOAD;
+		float fReloadPer = ( GameData.MAX_RELOAD - m_gData.ReloadTime ) / MAXRATELOAD;
 		int iReload = (int)( ( MAXCOUNT - 1 ) * fReloadPer);
 		SetMark( oReload , iReload );
 		
@@ -303,7 +303,7 @@ public class UpgradeManagerScript : MonoBehaviour
 		const float MAXCRI = 0.31f;
 		// Critical bar is inverted like damage. Critical 0.09 gives 0 marks, 0.245 gives 7 and
 		// 0.40 gives 14.
-		float fCri = (float)( 0.40f - m_gData.Critical) / MAXCRI;
+		float fCri = ( GameData.MAX_CRITICAL - m_gData.Critical) / MAXCRI;
 		int iCri = MAXCOUNT - 1 - ( (int)((float)( MAXCOUNT - 1 ) * fCri));
 		SetMark( oCritical  , iCri );
 		
@@ -513,7 +513,7 @@ public class UpgradeManagerScript : MonoBehaviour
 					{
 						SoundManager.instance.Play( eSOUNDINDEX.BUTTON , false );
 						// The refill pop-up opens only while Life is below 5.
-						if( 5 > GameManager.instance.Life )
+						if( GameData.MAXLIFE > GameManager.instance.Life )
 							PopUpManager.instance.CreatePopUp( POPUP_CATEGORY.REFILL );
 					}
 					else if( "BtnShop" == strName  )
@@ -609,7 +609,7 @@ public class UpgradeManagerScript : MonoBehaviour
 								// Counts down from 20 so two-digit ids are tried before single
 								// digits. "Gun12" also contains "1", so counting up would pick gun
 								// 1. Ids above 20 are never matched.
-								for( int i = 20 ; 0 < i ; i-- )
+								for( int i = GameData.MAX_GUN ; 0 < i ; i-- )
 								{
 									if( hit.collider.name.Contains( i.ToString() ) )
 									{
