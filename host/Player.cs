@@ -41,8 +41,7 @@ public class Player
 
 	public void Press(string name)
 	{
-		Vector3 point = PointOn(name);
-		Input.SetMouse(point, true);
+		Input.SetMouse(PointOn(name), true);
 		Step(1);
 	}
 

@@ -158,7 +158,7 @@ public class DailyQuestScript : MonoBehaviour {
 									GameManager.instance.Coin += __data.iRewardCoin;
 									__hit.collider.gameObject.transform.FindChild("txtPercent").GetComponent<TextMesh>().text = "SUCCESS";
 
-									GameObject __popup = (GameObject)PopUpManager.instance.AddPopUp( POPUP_CATEGORY.BONUS );
+									GameObject __popup = PopUpManager.instance.AddPopUp( POPUP_CATEGORY.BONUS );
 									__popup.SendMessage( "SetCategory", BonusScript.BONUSITEM.COIN );
 									__popup.SendMessage( "SetCount", __data.iRewardCoin );
 								}

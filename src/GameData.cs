@@ -366,8 +366,7 @@ public class GunData
             float fOverHeat = OverHeat / 100;
             float fCalc = (float)iGp * fOverHeat;
             // The cast truncates toward zero, so 4000 at overheat 0.02 gives 0.8, which becomes 0.
-            int iResult = (int)fCalc;
-            return iResult; 
+            return (int)fCalc; 
         }
         set {
             m_eRefairGp.encValue = value;
@@ -687,16 +686,14 @@ public class StageInfo
         int iRand = iTempMap;
         
         LevelData levelData = GameManager.instance.GetLevelData(GameManager.instance.Level);
-        ArrayList arrMap = levelData.arrMap;
-        if (arrMap.Contains(iTempMap) )
+        if (levelData.arrMap.Contains(iTempMap) )
             return iTempMap;
         else
         {
             // Falls back to a random entry of the level's map list; an empty list makes the index
             // lookup throw.
             int iTempRand = UnityEngine.Random.Range(0, levelData.arrMap.Count);
-            int iRandomMap = (int)levelData.arrMap[iTempRand];
-            return iRandomMap;
+            return (int)levelData.arrMap[iTempRand];
         }
 
        
@@ -727,14 +724,12 @@ public class StageInfo
     private int GetReturnRewardCoin()
     {
         LevelData levelData = GameManager.instance.GetLevelData(GameManager.instance.Level);
-        int iRewardCoin = levelData.iRewardCoin;
-        return iRewardCoin;
+        return levelData.iRewardCoin;
     }
     private int GetReturnRewardCash()
     {
         LevelData levelData = GameManager.instance.GetLevelData(GameManager.instance.Level);
-        int iRewardCash = levelData.iRewardCash;
-        return iRewardCash;
+        return levelData.iRewardCash;
     }
     /// <summary>
     /// Depends on eMode being set first; the constructor assigns Mode before Content for this
@@ -813,9 +808,8 @@ public class StageInfo
         int iDummy = 0;
         // Ten comma-separated fields in a fixed order; the last is always 0. A parser must read
         // them in this same order.
-        string str = iPos.ToString() + "," + Map.ToString() + "," + Stage.ToString() + "," + iLevel.ToString() + "," + iMode.ToString()  + "," + iContent.ToString()
+        return iPos.ToString() + "," + Map.ToString() + "," + Stage.ToString() + "," + iLevel.ToString() + "," + iMode.ToString()  + "," + iContent.ToString()
      + "," + RewardCoin.ToString() + "," + RewardCash.ToString() + "," + iMissionFail.ToString() + "," + iDummy.ToString(); 
-        return str;
     }
 
 

@@ -672,8 +672,7 @@ public class GameManagerScript : MonoBehaviour {
 								// Each route gets the camera as its final point, with a random x
 								// spread of 0.5.
 								RoutePos cCamera = new RoutePos();
-								Vector3 vCameraPos = m_oCamera.transform.position;
-								cCamera.vPos = vCameraPos;
+								cCamera.vPos = m_oCamera.transform.position;
 								cCamera.vRand = new Vector3(0.5f, 0.0f, 0.0f);
 								
 								cRoute.arrPos.Add(cCamera);
@@ -874,8 +873,7 @@ public class GameManagerScript : MonoBehaviour {
 							}
 							
 							if (readXmlData.tagName == "Count" && readXmlData.isOpeningTag) {
-								float fContent = (float)System.Convert.ToDouble(readXmlData.content);
-								cData.fContent = fContent;
+								cData.fContent = (float)System.Convert.ToDouble(readXmlData.content);
 							}
 							
 							if (readXmlData.tagName == "Zombie" && readXmlData.isOpeningTag) {
@@ -890,8 +888,7 @@ public class GameManagerScript : MonoBehaviour {
 									}
 									
 									if (readXmlData.tagName == "Count" && readXmlData.isOpeningTag) {
-										int iCount = System.Convert.ToInt32(readXmlData.content);
-										zGroup.iCount = iCount;
+										zGroup.iCount = System.Convert.ToInt32(readXmlData.content);
 									}
 									
 									if (readXmlData.tagName == "Route" && readXmlData.isOpeningTag) {
@@ -913,8 +910,7 @@ public class GameManagerScript : MonoBehaviour {
 								for(int i=0; i<zGroup.iCount; i++) {
 									ZombieData zombie = new ZombieData();
 									zombie.iId = zGroup.iId;
-									float rTime = UnityEngine.Random.Range(zGroup.fMinTime,zGroup.fMaxTime);
-									zombie.fTime = rTime;
+									zombie.fTime = UnityEngine.Random.Range(zGroup.fMinTime,zGroup.fMaxTime);
 									zombie.iRoute = zGroup.iRoute;
 									zombie.strBoss = strBoss;
 									
@@ -959,8 +955,7 @@ public class GameManagerScript : MonoBehaviour {
 			int iRemainTime = (int)(m_dBattleData.fContent - m_fTimeSurvival);
 			int iMinute = iRemainTime/60;
 			int iSecond = iRemainTime % 60;
-			string strText = string.Format("{0:00}:{1:00}", iMinute, iSecond);
-			m_tViewZombie.text = strText;
+			m_tViewZombie.text = string.Format("{0:00}:{1:00}", iMinute, iSecond);
 			m_tMissionTitle.text = "TIME LEFT";
 		} else if (m_dBattleData.Mode == GAMEMODE.BOSS) {
 			m_tViewZombie.text = "KILL BOSS";

@@ -46,10 +46,8 @@ public class MissionScript : MonoBehaviour {
 	{
 		m_iStage	= iStage;
 
-		string txtMission	= "MISSION ";
-
 		// Stages are stored zero-based but shown one-based, so stage 0 reads "MISSION 1".
-		transform.FindChild("txtMission").GetComponent<TextMesh>().text	= txtMission + (m_iStage + 1).ToString(); 
+		transform.FindChild("txtMission").GetComponent<TextMesh>().text	= "MISSION " + (m_iStage + 1).ToString(); 
 	}
 	void SetBattle(int iBattle)
 	{

@@ -65,7 +65,7 @@ public class OptionScript : MonoBehaviour
 
         // The bool is turned into 0 or 1 and then compared with 0, which is the same as testing
         // for false.
-        if (0 == (int)(GameManager.instance.OptionSound ? 1 : 0))
+        if (0 == (GameManager.instance.OptionSound ? 1 : 0))
         {
             tSound.text = "OFF";
         }
@@ -74,7 +74,7 @@ public class OptionScript : MonoBehaviour
             tSound.text = "ON";
         }
 
-        if (0 == (int)(GameManager.instance.OptionNotification ? 1 : 0))
+        if (0 == (GameManager.instance.OptionNotification ? 1 : 0))
         {
             tNotification.text = "OFF";
         }
@@ -83,7 +83,7 @@ public class OptionScript : MonoBehaviour
             tNotification.text = "ON";
         }
 
-        if (0 == (int)(GameManager.instance.OptionVibration ? 1 : 0))
+        if (0 == (GameManager.instance.OptionVibration ? 1 : 0))
         {
             tVibration.text = "OFF";
         }

@@ -309,7 +309,7 @@ public class UpgradeManagerScript : MonoBehaviour
 		
 		// The gauge width is OverHeat percent, capped at full width. OverHeat 50 gives x scale
 		// 0.5, and 150 stays at 1. Only the upper end is clamped.
-		float fOverHeat = (float)m_gData.OverHeat / 100;
+		float fOverHeat = m_gData.OverHeat / 100;
 		if( 1 < fOverHeat )
 		{
 			fOverHeat = 1;
