@@ -45,8 +45,8 @@ public class MissileScript : MonoBehaviour {
 			// kill anything in it.
 			if(5 > Vector3.Distance(Zombie.transform.position, transform.position))
 			{
-				ZombieRagdollScript zData = Zombie.GetComponent<ZombieRagdollScript>();
-				if(DAMAGEREACTION.DIE == zData.Damage(10000, DAMAGE.HEAD, transform.position, GUNTYPE.MISSILE, false))
+				ZombieRagdollScript zScript = Zombie.GetComponent<ZombieRagdollScript>();
+				if(DAMAGEREACTION.DIE == zScript.Damage(10000, DAMAGE.HEAD, transform.position, GUNTYPE.MISSILE, false))
 				{
 					// Only kills count toward results, and each missile kill is also counted as a
 					// headshot.

@@ -191,16 +191,16 @@ public class ZombieBossScript : ZombieRagdollScript {
 	void ChangeState(BOSSSTATE eState)
 	{
 		m_eState = eState;
-		SkinnedMeshRenderer SkinnedBox = GetComponentInChildren<SkinnedMeshRenderer>();
+		SkinnedMeshRenderer render = GetComponentInChildren<SkinnedMeshRenderer>();
 		
 		if(BOSSSTATE.NORMAL == eState)
 		{
-			SkinnedBox.materials = arrNormal;
+			render.materials = arrNormal;
 			SetEndTime();
 		}
 		else if(BOSSSTATE.ATTACK == eState)
 		{
-			SkinnedBox.materials = arrAttack;
+			render.materials = arrAttack;
 			m_fAttackTime = 0;
 			m_fAttackDamage = 0;
 		}
@@ -222,9 +222,9 @@ public class ZombieBossScript : ZombieRagdollScript {
 		SetRagDollBox(false);
 		
 		Rigidbody[] arrRigid = GetComponentsInChildren<Rigidbody>();
-		foreach(Rigidbody _Rigidbody in arrRigid)
+		foreach(Rigidbody rigid in arrRigid)
 		{
-			_Rigidbody.GetComponent<Rigidbody>().isKinematic = true;
+			rigid.GetComponent<Rigidbody>().isKinematic = true;
 		}
 		
 		BoxCollider[] arrBox = GetComponentsInChildren<BoxCollider>();

@@ -206,14 +206,14 @@ public class ZombieFlyScript : ZombieRagdollScript
 		float fDistance = vA.magnitude;
 		// Direction from camera to enemy, bent sideways by the hit side; y is zeroed so the body
 		// is pushed flat.
-		Vector3 vStart = vA / fDistance;
+		Vector3 vDir = vA / fDistance;
 		
-		vStart.x += vB.normalized.x;
-		vStart.y = 0.0f;
+		vDir.x += vB.normalized.x;
+		vDir.y = 0.0f;
 
 		// Missile kills are thrown the opposite way sideways.
 		if (gType == GUNTYPE.MISSILE)
-			vStart.x *= -1.0f;
+			vDir.x *= -1.0f;
 
 		float fForce = 50.0f;
 		
@@ -224,7 +224,7 @@ public class ZombieFlyScript : ZombieRagdollScript
 		foreach(Rigidbody sRigid in arrRigidBody)
 		{
 			sRigid.isKinematic = false;
-			sRigid.AddForce(vStart *fForce);
+			sRigid.AddForce(vDir *fForce);
 		}
 		
 		BoxCollider[] arrBox = GetComponentsInChildren<BoxCollider>();

@@ -132,13 +132,13 @@ public class ZombieIronDragonScript : ZombieRagdollScript
 		Vector3 vB = vHit - transform.position;
 		
 		float fDistance = vA.magnitude;
-		Vector3 vStart = vA / fDistance;
+		Vector3 vDir = vA / fDistance;
 		
-		vStart.x += vB.normalized.x;
-		vStart.y = 0.0f;
+		vDir.x += vB.normalized.x;
+		vDir.y = 0.0f;
 
 		if (gType == GUNTYPE.MISSILE)
-			vStart.x *= -1.0f;
+			vDir.x *= -1.0f;
 
 		float fForce = 50.0f;
 		
@@ -149,7 +149,7 @@ public class ZombieIronDragonScript : ZombieRagdollScript
 		foreach(Rigidbody sRigid in arrRigidBody)
 		{
 			sRigid.isKinematic = false;
-			sRigid.AddForce(vStart *fForce);
+			sRigid.AddForce(vDir *fForce);
 		}
 		
 		BoxCollider[] arrBox = GetComponentsInChildren<BoxCollider>();

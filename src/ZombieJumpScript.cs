@@ -188,9 +188,9 @@ public class ZombieJumpScript : ZombieRagdollScript
 		Vector3 vB = vHit - transform.position;
 		
 		float fDistance = vA.magnitude;
-		Vector3 vStart = vA / fDistance;
+		Vector3 vDir = vA / fDistance;
 		
-		vStart.x += vB.normalized.x;
+		vDir.x += vB.normalized.x;
 		
 		Rigidbody[] arrRigidBody = GetComponentsInChildren<Rigidbody>();
 		SetRagDollBox(true);
@@ -200,18 +200,18 @@ public class ZombieJumpScript : ZombieRagdollScript
 		// Headshots throw the body higher and 1.2 times harder.
 		if (DAMAGE.HEAD == eDamage)
 		{
-			vStart.y = 0.45f;
+			vDir.y = 0.45f;
 			fForce *= 1.2f;
 		}
 		else if (eDamage == DAMAGE.BODY)
 		{
-			vStart.y = 0.3f;
+			vDir.y = 0.3f;
 		}
 		
 		foreach(Rigidbody sRigid in arrRigidBody)
 		{
 			sRigid.isKinematic = false;
-			sRigid.AddForce(vStart *fForce);
+			sRigid.AddForce(vDir *fForce);
 		}
 		
 		BoxCollider[] arrBox = GetComponentsInChildren<BoxCollider>();

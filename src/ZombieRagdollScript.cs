@@ -192,16 +192,16 @@ public class ZombieRagdollScript : MonoBehaviour
 					collBox.enabled = bOn;
                 }
 
-				CapsuleCollider collBox1 = trans.GetComponent<CapsuleCollider>();
-				if(collBox1)
+				CapsuleCollider collCapsule = trans.GetComponent<CapsuleCollider>();
+				if(collCapsule)
 				{
-					collBox1.enabled = bOn;
+					collCapsule.enabled = bOn;
                 }
                 
-                SphereCollider collBox2 = trans.GetComponent<SphereCollider>();
-				if(collBox2)
+                SphereCollider collSphere = trans.GetComponent<SphereCollider>();
+				if(collSphere)
 				{
-					collBox2.enabled = bOn;
+					collSphere.enabled = bOn;
 				}
 			}
 		}
@@ -312,12 +312,12 @@ public class ZombieRagdollScript : MonoBehaviour
 		m_oGageBack.transform.localEulerAngles = vRot;
 		// Scale grows with camera distance, so the bar stays about the same size on screen. For
 		// example, 9 units gives (9+1)*0.04 = 0.4, the minimum.
-		float fDistance = (Vector3.Distance(transform.position, Camera.main.transform.position) - (-1)) *0.04f;
-		if(0.4f > fDistance)
+		float fRate = (Vector3.Distance(transform.position, Camera.main.transform.position) - GameData.VIEWDISTANCE) *GameData.INGAME_UIVIEWRATE;
+		if(0.4f > fRate)
 		{
-			fDistance = 0.4f;
+			fRate = 0.4f;
 		}
-		m_oGageBack.transform.localScale = new Vector3(0.01f, 0.01f, 1.0f) * fDistance;
+		m_oGageBack.transform.localScale = new Vector3(0.01f, 0.01f, 1.0f) * fRate;
 		Vector3 vScale = m_oGage.transform.localScale;
 		// Bar width is the share of energy left. For example, 30 of 60 gives 0.5.
 		vScale.x = m_zInfo.Energy / m_fBaseEnergy;
@@ -333,13 +333,13 @@ public class ZombieRagdollScript : MonoBehaviour
 		{
 			return DAMAGEREACTION.NONE;
 		}
-		bool bDie = false;
+		bool bCri = false;
 		// A critical hit kills only at full health, by multiplying the damage by 1000. This
 		// happens before the death check, but a dead enemy still returns NONE.
 		if(bCritical && m_fBaseEnergy == m_zInfo.Energy)
 		{
 			fDamage *= 1000;
-			bDie = true;
+			bCri = true;
 		}
 
 		if(m_bDie == true)
@@ -385,7 +385,7 @@ public class ZombieRagdollScript : MonoBehaviour
 		{
 			GameManager.instance.SetView(m_oGageBack, false);
 			Die(fDamage, eDamage, vHit, gType);
-			if(bDie)
+			if(bCri)
 			{
 				return DAMAGEREACTION.CRITICAL;
 			}
@@ -443,11 +443,11 @@ public class ZombieRagdollScript : MonoBehaviour
 		}
 
 		BoxCollider[] arrBox = GetComponentsInChildren<BoxCollider>();
-		foreach(BoxCollider trans in arrBox)
+		foreach(BoxCollider collBox in arrBox)
 		{
-			if(trans.CompareTag("Enemy") || trans.CompareTag("EnemyHead") || trans.CompareTag("LEG"))
+			if(collBox.CompareTag("Enemy") || collBox.CompareTag("EnemyHead") || collBox.CompareTag("LEG"))
 			{
-				trans.enabled = false;
+				collBox.enabled = false;
 			}
 		}
 		// The ragdoll stays visible for 1.5 seconds before it is destroyed.

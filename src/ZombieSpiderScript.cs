@@ -68,11 +68,11 @@ public class ZombieSpiderScript : ZombieRagdollScript
 		}
 
 		BoxCollider[] arrBox = GetComponentsInChildren<BoxCollider>();
-		foreach(BoxCollider trans in arrBox)
+		foreach(BoxCollider collBox in arrBox)
 		{
-			if(trans.CompareTag("Enemy") || trans.CompareTag("EnemyHead") || trans.CompareTag("LEG"))
+			if(collBox.CompareTag("Enemy") || collBox.CompareTag("EnemyHead") || collBox.CompareTag("LEG"))
 			{
-				trans.enabled = false;
+				collBox.enabled = false;
 			}
 		}
 		Destroy(gameObject, 1.5f);
