@@ -92,8 +92,8 @@ public class BuyScript : MonoBehaviour {
         SetCoin();
         SetTitle();
 
-        GameObject homeorigin = transform.FindChild("PurchaseMoney").gameObject;
-        GameManager.instance.SetView(homeorigin, false);
+        GameObject oPurchaseMoney = transform.FindChild("PurchaseMoney").gameObject;
+        GameManager.instance.SetView(oPurchaseMoney, false);
         // The in-game bullet notice hides both price panels and shows the PurchaseMoney panel
         // instead of a price.
         if (m_eCategory == PURCHASECATEGORY.NOTI_INGAMEBULLET)
@@ -104,7 +104,7 @@ public class BuyScript : MonoBehaviour {
             GameManager.instance.SetView(cash, false);
             GameManager.instance.SetView(money, false);
             m_tTitle.renderer.material.color = new Color(0.85f, 0.2f, 0.2f);
-            GameManager.instance.SetView(homeorigin, true);
+            GameManager.instance.SetView(oPurchaseMoney, true);
         }
 	}
     
@@ -292,13 +292,12 @@ public class BuyScript : MonoBehaviour {
     
     private void PurchaseShopItem()
     {
-        // ArrItemCount rows are read as column 0 to bombs and column 1 to lives, despite the local
-        // names.
-        int iItemCash = GameData.ArrItemCount[m_iShopSelectItem, 0];
-        int iItemCoin = GameData.ArrItemCount[m_iShopSelectItem, 1];
+        // ArrItemCount rows are read as column 0 to bombs and column 1 to lives.
+        int iBombCount = GameData.ArrItemCount[m_iShopSelectItem, 0];
+        int iLifeCount = GameData.ArrItemCount[m_iShopSelectItem, 1];
 
-        GameManager.instance.ItemBomb += iItemCash;
-        GameManager.instance.ItemLife += iItemCoin;
+        GameManager.instance.ItemBomb += iBombCount;
+        GameManager.instance.ItemLife += iLifeCount;
     }
     
     private void UpdateInputCheck()

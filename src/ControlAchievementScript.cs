@@ -30,12 +30,12 @@ public class ControlAchievementScript : MonoBehaviour {
         GameObject oControlHeadshot = m_oMoveControl.transform.FindChild("ControlHeadShot").gameObject;
         GameObject oControlGun= m_oMoveControl.transform.FindChild("ControlGun").gameObject;
         
-        ArrayList arrControl = GameManager.instance.GetAchievement();
+        ArrayList arrAchievement = GameManager.instance.GetAchievement();
         
         
-        for (int i = 0; i < arrControl.Count; i ++)
+        for (int i = 0; i < arrAchievement.Count; i ++)
         {
-            AchievementData aData = (AchievementData)arrControl[i];
+            AchievementData aData = (AchievementData)arrAchievement[i];
             
             // SetAchievement is sent right after Instantiate, before the row's Start runs, which
             // it relies on.

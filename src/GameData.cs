@@ -477,14 +477,14 @@ public class GunData
         }
         //탄창에서 실탄을 뺀수 -> 장전 갯수.
 
-        int bullet = Catridge - Bullet;
+        int iReloadCount = Catridge - Bullet;
 
         // Example: Catridge 30, Bullet 5, TotalBullet 100 takes 25, leaving 75. A full magazine
         // takes 0 and still returns true.
-        if (bullet <= TotalBullet)
+        if (iReloadCount <= TotalBullet)
         {
             Bullet = Catridge;
-            TotalBullet -= bullet;
+            TotalBullet -= iReloadCount;
             return true;
         }
 
@@ -916,13 +916,13 @@ public class AchievementData
         }
         set
         {
-            int sata = 0;
+            int iData = 0;
             if (false == value)
-                sata = 0;
+                iData = 0;
             else
-                sata = 1;
+                iData = 1;
             string zKey = ((int)eType).ToString() + "_" + iId.ToString() ;
-            EncryptedPlayerPrefs.SetInt(zKey, sata);
+            EncryptedPlayerPrefs.SetInt(zKey, iData);
         }
     }
     /// <summary>
@@ -975,13 +975,13 @@ public class TaskData
         }
         set
         {
-            int sata = 0;
+            int iData = 0;
             if (false == value)
-                sata = 0;
+                iData = 0;
             else
-                sata = 1;
+                iData = 1;
             string zKey = "Mission_" + iId.ToString();
-            EncryptedPlayerPrefs.SetInt(zKey, sata);
+            EncryptedPlayerPrefs.SetInt(zKey, iData);
         }
     }
     /// <summary>

@@ -333,8 +333,8 @@ public class GameManagerScript : MonoBehaviour {
 		}
 
 		GameObject[] oShots = GameObject.FindGameObjectsWithTag("ENEMYSHOT");
-		foreach(GameObject oBoss in oShots) {
-			iTween.Resume(oBoss);
+		foreach(GameObject oShot in oShots) {
+			iTween.Resume(oShot);
 		}
 
 		GameObject[] oBoses = GameObject.FindGameObjectsWithTag("BOSS");
@@ -361,8 +361,8 @@ public class GameManagerScript : MonoBehaviour {
 		}
 
 		GameObject[] oShots = GameObject.FindGameObjectsWithTag("ENEMYSHOT");
-		foreach(GameObject oBoss in oShots) {
-			iTween.Pause(oBoss);
+		foreach(GameObject oShot in oShots) {
+			iTween.Pause(oShot);
 		}
 
 		GameObject[] oBoses = GameObject.FindGameObjectsWithTag("BOSS");
@@ -695,8 +695,8 @@ public class GameManagerScript : MonoBehaviour {
 			iZombieColor = m_arrMapColor.Count - 1;
 		}
 
-		Light Largiht = oGround.transform.FindChild ("light").GetComponent<Light>();
-		Largiht.color = (Color)m_arrMapColor [iZombieColor];
+		Light cLight = oGround.transform.FindChild ("light").GetComponent<Light>();
+		cLight.color = (Color)m_arrMapColor [iZombieColor];
 
 		// A zero position means no box is placed. Each box can appear only once because its flag
 		// is cleared after spawning.
@@ -1606,7 +1606,7 @@ public class GameManagerScript : MonoBehaviour {
 			m_iTotalKill++;
 			AddFever();
 			
-			GameObject _InstantiatedCritical = (GameObject)Instantiate(CRITICAL);
+			GameObject oCritical = (GameObject)Instantiate(CRITICAL);
 
 			float fDistance = Vector3.Distance(hit.point, Camera.main.transform.position);
 			float fRate = (fDistance - GameData.VIEWDISTANCE) * GameData.INGAME_UIVIEWRATE;
@@ -1615,26 +1615,26 @@ public class GameManagerScript : MonoBehaviour {
 			}
 			
 			Vector3 vScale = new Vector3(0.15f,0.15f,0.0f) * fRate;
-			_InstantiatedCritical.transform.localScale = vScale;
+			oCritical.transform.localScale = vScale;
 			
 			Vector3 vPos = hit.collider.transform.position;
-			_InstantiatedCritical.transform.position = vPos;
+			oCritical.transform.position = vPos;
 			vPos.y += 1.5f * fRate;
 
-			_InstantiatedCritical.transform.LookAt(Camera.main.transform.position);
+			oCritical.transform.LookAt(Camera.main.transform.position);
 			
-			Vector3 vRot = _InstantiatedCritical.transform.localEulerAngles;
+			Vector3 vRot = oCritical.transform.localEulerAngles;
 			vRot.x += 180.0f;
 			vRot.z += 180.0f;
-			_InstantiatedCritical.transform.localEulerAngles = vRot;
+			oCritical.transform.localEulerAngles = vRot;
 			
-			GameObject.Destroy(_InstantiatedCritical,0.5f);
+			GameObject.Destroy(oCritical,0.5f);
 			
 			Hashtable args = new Hashtable();
 			args["time"] = 0.5f;
 			args["position"] = vPos;
 			args["easetype"] = iTween.EaseType.easeInBounce;
-			iTween.MoveTo(_InstantiatedCritical, args);
+			iTween.MoveTo(oCritical, args);
 			
 			SoundManager.instance.Play((int)SOUNDINDEX.ONESHOT,false);
 			m_iGetCoin += iCoin;

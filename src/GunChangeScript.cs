@@ -33,7 +33,7 @@ public class GunChangeScript : MonoBehaviour {
 		iTween.ValueTo( gameObject, __hash );
 
 		ArrayList __list = GameManager.instance.CollectGun;
-		int skipCount = 0;
+		int iShowCount = 0;
 
 		int[] iSelects = GameManager.instance.SelectGun;
 		for( int i = 0; i < __list.Count; i++ ) {
@@ -51,16 +51,16 @@ public class GunChangeScript : MonoBehaviour {
 			GameObject __minigun = (GameObject)Instantiate( m_oMiniGun );
 			// Names use the running count, not the list index, so shown guns are numbered with no
 			// gaps; the "Gun" prefix is what Update taps on.
-			__minigun.name = "Gun" + skipCount.ToString();
+			__minigun.name = "Gun" + iShowCount.ToString();
 			__minigun.transform.parent = m_oControlMiniGun.transform;
 			__minigun.SendMessage( "SetGunData", __data );
 			// Five columns 150 apart and rows 75 down: the seventh shown gun (count 6) sits at x
 			// 150, y -75.
-			float x = (skipCount%5)*150f;
-			float y = (skipCount/5)*-75f;
+			float x = (iShowCount%5)*150f;
+			float y = (iShowCount/5)*-75f;
 			__minigun.transform.localPosition = new Vector3( x, y, -1f );
 			m_arrUiGun.Add( __minigun );
-			skipCount++;
+			iShowCount++;
 		}
 
 		ChangeMiniGunInfo();

@@ -91,8 +91,8 @@ public class LevelUpScript : MonoBehaviour
 		GameObject oMoney = itemControl.transform.FindChild("Cash").gameObject;
 		oMoney.transform.FindChild("txtCount").GetComponent<TextMesh>().text = "x" + iMoney.ToString();
 		
-		GameObject oMoney2 = itemControl.transform.FindChild("Money").gameObject;
-		oMoney2.transform.FindChild("txtCount").GetComponent<TextMesh>().text = "x" + iCoin.ToString();
+		GameObject oCoin = itemControl.transform.FindChild("Money").gameObject;
+		oCoin.transform.FindChild("txtCount").GetComponent<TextMesh>().text = "x" + iCoin.ToString();
 
 
 		m_arrItem.Add(itemControl.transform.FindChild("ItemBomb").gameObject);

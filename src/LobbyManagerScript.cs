@@ -508,8 +508,8 @@ public class LobbyManagerScript : MonoBehaviour {
 						GameManager.instance.Stage	= script.GetStage();
 						GameManager.instance.Color	= script.GetColor();
 
-						GameObject	oBack = PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.MISSION);
-						oBack.SendMessage("SetBattle",script.GetBattle());
+						GameObject	oPopUp = PopUpManager.instance.CreatePopUp(POPUP_CATEGORY.MISSION);
+						oPopUp.SendMessage("SetBattle",script.GetBattle());
 					}
 				}
 			}

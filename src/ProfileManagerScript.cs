@@ -44,8 +44,8 @@ public class ProfileManagerScript : MonoBehaviour
 		GameObject oLevel = oUpBar.transform.FindChild("BtnLevel").gameObject;
 		// The level is written once here and not refreshed by ViewUi, so a level change while this
 		// screen is open is not shown.
-		TextMesh m_tLevel = oLevel.transform.FindChild("txLevel").GetComponent<TextMesh>();
-		m_tLevel.text = "LV. " + GameManager.instance.Level.ToString();
+		TextMesh tLevel = oLevel.transform.FindChild("txLevel").GetComponent<TextMesh>();
+		tLevel.text = "LV. " + GameManager.instance.Level.ToString();
 
 		m_oAchievement = oUpBar.transform.FindChild("Achievement").gameObject;
 		m_oProFile = oUpBar.transform.FindChild("Profile").gameObject;

@@ -239,14 +239,14 @@ public class SetSelectScript : MonoBehaviour
         GunData gun = null;
         for (int  i = iLevel; 20 >= i; ++i)
         {
-            GunData _gun = GameManager.instance.GetGunLevelData(i);
-            if (_gun.Purchase)
+            GunData gData = GameManager.instance.GetGunLevelData(i);
+            if (gData.Purchase)
             {
                 bPurchase = true;
             }
             if (i == iLevel)
             {
-                gun = _gun;
+                gun = gData;
             }
         }
         if (!bPurchase)

@@ -214,16 +214,16 @@ public class UpgradeManagerScript : MonoBehaviour
 	{
 		// Old marks are cleared before iMax new ones are laid out LEVELWIDTH (15) apart, all using
 		// the same sprite cell.
-		GameObject oEFX = oControl.transform.FindChild( "Control" ).gameObject;
-		for( int i = 0 ; i < oEFX.transform.GetChildCount() ; i++ )
+		GameObject oMarkControl = oControl.transform.FindChild( "Control" ).gameObject;
+		for( int i = 0 ; i < oMarkControl.transform.GetChildCount() ; i++ )
 		{
-			Destroy( oEFX.transform.GetChild( i ).gameObject );
+			Destroy( oMarkControl.transform.GetChild( i ).gameObject );
 		}
 		
 		for( int i = 0 ; i < iMax ; i++ )
 		{
 			GameObject oLevel = (GameObject)Instantiate(LEVELMARK);
-			oLevel.transform.parent = oEFX.transform;
+			oLevel.transform.parent = oMarkControl.transform;
 			oLevel.transform.localPosition = new Vector3( LEVELWIDTH * i , 0 , 0 );
 			oLevel.GetComponent<Sprite>().SetLowerLeftPixel( 412 , 272 );
 		}
