@@ -323,7 +323,7 @@ public class ZombieFlyScript : ZombieRagdollScript
 		
 		// The bar grows with distance so it stays readable, never below 0.4; at 9 units the rate
 		// is (9+1)*0.04 = 0.4.
-		float fRate = (fDistance + 1.0f) * 0.04f;
+		float fRate = (fDistance - GameData.VIEWDISTANCE) * GameData.INGAME_UIVIEWRATE;
 		if (0.4f > fRate)
 			fRate = 0.4f;
 		
